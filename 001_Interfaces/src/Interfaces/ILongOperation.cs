@@ -1,0 +1,7 @@
+using System;
+
+namespace Agents.AsyncQueue.Interfaces {
+    public interface ILongOperation {
+        TimeSpan ExpectedToDone();
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Agents.AsyncQueue.Interfaces {
+    public interface ISleeper {
+        void Sleep(TimeSpan delay);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+
+namespace Agents.Pos.ApiClientBase
+{
+    public interface ISessionKeyHolder
+    {
+        string GetSessionKey(TimeSpan? maxRequestTimeout);
+        void ResetSessionKey();
+    }
+}

@@ -1,0 +1,32 @@
+namespace Agents.Pos.ApiV2.ApiClient.Subrequests
+{
+    using System;
+
+    using Agents.Pos.ApiV2.ApiClient.Batching;
+    using Agents.Pos.ApiV2.ApiClient.Client;
+
+    using global::Pos.Api.v2.Contracts;
+
+    public class GetUserBindedToOrderSubRequest : ISubRequest<UserData>
+    {
+        private readonly Guid orderId;
+
+        #region Constructors and Destructors
+
+        public GetUserBindedToOrderSubRequest(Guid orderId)
+        {
+            this.orderId = orderId;
+        }
+
+        #endregion
+
+        #region Public methods
+
+        public PosApiRequest GetRequest(int batchIndex)
+        {
+            return Requests.GetGetUserBindedToOrderRequest(this.orderId);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Threading;
+
+namespace Agents.Pos.Core.Operations
+{
+    public class LocalOperationExecutor : IOperationExecutor
+    {
+        private long num = 0;
+        public TResponse Do<TRequest, TResponse>(IPosOperation<TRequest, TResponse> operation, TRequest request)
+        {
+            var n = Interlocked.Increment(ref num);
+            operation.Begin(n, false);
+
+            try
+            {
+                var res = operation.DoLocal(request);
+                operation.Finally(null);
+                return res;
+            }
+            catch (Exception e)
+            {
+                operation.Finally(e);
+                throw;
+            } 
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Agents.Pos.Core.Commands
+{
+    public class CloseCommand : IOrderCommand
+    {
+        public CloseCommand(Guid orderId)
+        {
+            OrderId = orderId;
+        }
+
+        public Guid OrderId { get; }
+    }
+}

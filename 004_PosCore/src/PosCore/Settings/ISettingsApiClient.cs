@@ -1,0 +1,7 @@
+namespace Agents.Pos.Core.Settings
+{
+    public interface ISettingsApiClient
+    {
+        SyncSettingsResult SyncSettings(SyncSettings currentSettings);
+    }
+}

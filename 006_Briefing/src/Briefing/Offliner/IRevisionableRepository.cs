@@ -1,0 +1,7 @@
+namespace Agents.Pos.Offliner
+{
+    public interface IRevisionableRepository<in TData>
+    {
+        void UpdateMultiple(TData[] values);
+    }
+}

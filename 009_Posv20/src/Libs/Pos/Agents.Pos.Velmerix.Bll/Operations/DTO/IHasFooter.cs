@@ -1,0 +1,7 @@
+namespace Agents.Pos.Velmerix.Bll.Operations.DTO {
+
+	public interface IHasFooter
+	{
+		string ChequeFooter { get; set; }
+	}
+}

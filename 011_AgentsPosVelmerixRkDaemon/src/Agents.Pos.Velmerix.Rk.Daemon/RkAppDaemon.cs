@@ -1,0 +1,42 @@
+using Agents.Pos.Core.Metrics;
+using Agents.Pos.Velmerix.Bll.Workflows;
+using Agents.Pos.Velmerix.Rk.Bll.Settings;
+using Agents.Pos.Velmerix.Rk.Daemon.EndPoint;
+using JetBrains.Annotations;
+using NLog;
+using Agents.Pos.Core.Operations;
+
+namespace Agents.Pos.Velmerix.Rk.Daemon
+{
+    public class RkAppDaemon
+    {
+        private RkDependencies dependencies;
+        [NotNull] private readonly ILogger logger = LogManager.GetCurrentClassLogger();
+        private const string AppSettingsFileName = "RkAppSettings.json";
+
+        [NotNull]
+        public IFarCards Controller => dependencies.FarCardsController;
+        
+        public RkAppDaemon Start(
+            [NotNull] IVelmerixWorkflow posOperationFactory,
+            [NotNull] IOperationExecutor posOperationExecutor,
+            [NotNull] MetricSender posMetricSender,
+            [NotNull] IConfiguration configuration
+        )
+        {
+            dependencies = new RkAppBuilder(
+                    posOperationFactory,
+                    posOperationExecutor,
+                    posMetricSender,
+                    configuration)
+                .Build();
+            dependencies.Scheduler.Start();
+            return this;
+        }
+
+        public void Stop()
+        {
+            dependencies?.Dispose();
+        }
+    }
+}

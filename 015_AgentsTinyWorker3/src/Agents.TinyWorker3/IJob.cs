@@ -1,0 +1,7 @@
+namespace Agents.TinyWorker
+{
+    public interface IJob
+    {
+        JobResult Do();
+    }
+}

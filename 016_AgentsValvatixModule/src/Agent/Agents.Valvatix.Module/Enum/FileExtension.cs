@@ -1,0 +1,9 @@
+namespace Agents.Valvatix.Module.Enum
+{
+    public enum FileExtension
+    {
+        Undefined,
+        Zip,
+        Msi
+    }
+}

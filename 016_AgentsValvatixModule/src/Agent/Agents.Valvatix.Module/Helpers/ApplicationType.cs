@@ -1,0 +1,8 @@
+namespace Agents.Valvatix.Module.Helpers
+{
+    public enum ApplicationType
+    {
+        Console,
+        Service
+    }
+}

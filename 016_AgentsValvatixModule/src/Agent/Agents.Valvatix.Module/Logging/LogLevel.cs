@@ -1,0 +1,11 @@
+namespace Agents.Valvatix.Module.Logging
+{
+    public enum LogLevel
+    {
+        Trace,
+        Debug,
+        Info,
+        Warn,
+        Error
+    }
+}

@@ -1,0 +1,7 @@
+namespace Agents.Valvatix.Module.Core
+{
+    public interface IDaemonStartAction
+    {
+        bool TryPerform(AgentContext context);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace Agents.Valvatix.Module.Interfaces
+{
+    public interface IAgentHttpClient
+    {
+        HttpResponseMessage Send(HttpRequestMessage request);
+    }
+}
