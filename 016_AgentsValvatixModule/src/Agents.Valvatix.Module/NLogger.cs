@@ -1,6 +1,7 @@
 using Agents.Valvatix.Module.Interfaces;
 using NLog;
 using System;
+using ILogger = Agents.Valvatix.Module.Interfaces.ILogger;
 
 namespace Agents.Valvatix.Module
 {

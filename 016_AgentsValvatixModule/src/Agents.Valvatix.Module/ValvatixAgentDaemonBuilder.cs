@@ -28,7 +28,7 @@ namespace Agents.Valvatix.Module
                 .SetLaunchedAt(DateTime.Now)
                 .SethBaseCheckInterval(TimeSpan.FromSeconds(60))
                 .SetDaemonHeartBeatInterval(TimeSpan.FromSeconds(1))
-                .WithCustomAppDataPath(Path.Combine(Path.GetPathRoot(Environment.SystemDirectory), "SolvonorAppData"));
+                .WithCustomAppDataPath(Path.Combine(Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar), "SolvonorAppData"));
         }
 
         private readonly List<DirectoryFilesSource> fileSources = new List<DirectoryFilesSource>();
@@ -209,7 +209,7 @@ namespace Agents.Valvatix.Module
                     Timeout = TimeSpan.FromSeconds(3),
                     RetryCount = 2
                 },
-                new AgentInfo(softwareName, softwareVersion));
+                new global::Module.Pos.HttpClient.AgentInfo(softwareName, softwareVersion));
         }
 
         private DirrectoryTempFolder PrepareTempDirectory()

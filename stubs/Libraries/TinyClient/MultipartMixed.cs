@@ -13,9 +13,11 @@
 //             <body>\r\n
 //             --batch_<guid>--\r\n
 //   response: the same framing with any boundary; each part's body is "HTTP/1.1 <code> <reason>", headers, a blank line,
-//             then the sub-response body. Each part is read as an HttpResponse<string> (status, headers, body), in order.
+//             then the sub-response body. Each part is read as an HttpResponse<string> (status, headers, body), in order;
+//             an answer that is not multipart, or a part without a status line, throws InvalidDataException.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -76,7 +78,7 @@ namespace TinyClient
             var body = response.Info.Content ?? string.Empty;
             if (boundary == null)
             {
-                throw new FormatException($"Response is not multipart (Content-Type: '{contentType}').");
+                throw new InvalidDataException($"Response is not multipart (Content-Type: '{contentType}').");
             }
 
             var delimiter = "--" + boundary;
@@ -106,7 +108,7 @@ namespace TinyClient
             if (statusParts.Length < 2 || !statusParts[0].StartsWith("HTTP/", StringComparison.OrdinalIgnoreCase)
                 || !int.TryParse(statusParts[1], out var code))
             {
-                throw new FormatException($"Invalid multipart sub-response status line '{statusLine}'.");
+                throw new InvalidDataException($"Invalid multipart sub-response status line '{statusLine}'.");
             }
 
             var rest = lineEnd < 0 ? string.Empty : message.Substring(lineEnd + 1);

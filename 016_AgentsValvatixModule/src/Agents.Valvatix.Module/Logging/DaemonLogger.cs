@@ -1,4 +1,5 @@
 using System;
+using Agents.Valvatix.Module.Core;
 using Agents.Valvatix.Module.Dto;
 using Agents.Valvatix.Module.Interfaces;
 

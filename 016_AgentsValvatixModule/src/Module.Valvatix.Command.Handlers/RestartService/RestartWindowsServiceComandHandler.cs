@@ -20,7 +20,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.RestartService
 
                 switch (applicationType)
                 {
-                    case ApplicationType.WindowsApplication:
+                    case ApplicationType.Console:
                     {
                         RestartWindowsApplication();
                         break;                       

@@ -5,7 +5,6 @@ using Agents.Valvatix.Module.Api;
 using Agents.Valvatix.Module.Dto;
 using Agents.Valvatix.Module.Interfaces;
 using Agents.Valvatix.Module.Logging;
-using Agents.Valvatix.Module.ModuleSpecificInterfaces;
 using NLog;
 
 namespace Agents.Valvatix.Module.Core

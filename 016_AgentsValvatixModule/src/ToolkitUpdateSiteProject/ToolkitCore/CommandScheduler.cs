@@ -79,10 +79,10 @@ namespace Agents.Valvatix.Module.Core
                 finally
                 {
                     currentExecutingId = null;
+                    needToCancelCurrentExecutigCommand = false;
                 }
             }
 
-            needToCancelCurrentExecutigCommand = false;
             return maxExecutionCount;
         }
 

@@ -42,7 +42,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
                 throw new ArgumentException($"No {key} in jObject");
 
             jObject[key] = value;
-            Logger.Info($"Change config parameters: {key} and {value}", bothAgentAndService: true);
+            Logger.Info($"Change config parameters: {key} and {value}", important: true);
 
         }
     }

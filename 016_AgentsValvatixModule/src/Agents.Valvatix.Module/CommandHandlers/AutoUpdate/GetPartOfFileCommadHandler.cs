@@ -31,7 +31,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             }
             catch (Exception e)
             {
-                logger.Error(e, bothAgentAndService:true);
+                logger.Error(e, important:true);
                 return CommandExecutionResult.CreateFailed(e);
             }
         }
@@ -46,7 +46,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
 
         private void PasteIntoFile(IncomingFileEntity incomingFileEntity)
         {
-            logger.Info($"Portions start:{incomingFileEntity.FilePortionStart} end:{incomingFileEntity.FilePortionEnd} ", bothAgentAndService:true);
+            logger.Info($"Portions start:{incomingFileEntity.FilePortionStart} end:{incomingFileEntity.FilePortionEnd} ", important:true);
                   
             using (var fileStream = new FileStream(autoUpdateInfo.FullPathToTempFile, FileMode.Open))
             {

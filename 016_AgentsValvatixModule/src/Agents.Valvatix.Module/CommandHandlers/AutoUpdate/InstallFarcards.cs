@@ -34,7 +34,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
 
         private ProcessStartInfo RunFarcardsProcess(string pathToAgentDirectory, string farcardsExe, string commandName)
         {
-            logger.Info($"Now i will {commandName} {farcardsExe} file",bothAgentAndService:true);
+            logger.Info($"Now i will {commandName} {farcardsExe} file",important:true);
             var path = Path.Combine(pathToAgentDirectory, farcardsExe);
             var args = "/" + commandName;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using Agents.Valvatix.Module.StartupSettings;
 using Newtonsoft.Json;
-using Agents.Valvatix.Module.Exceptions;
 using Agents.Valvatix.Module.Interfaces;
 using Agents.Valvatix.Module.Logging;
 using Agents.Valvatix.Module.Dto;
@@ -53,7 +52,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
                 throw new FileNotFoundException("Не могу найти setService.bat по пути: " + pathBat);
             }
 
-            Logger.Info("Find "+pathBat+", i will install it and reboted, it's ok!", bothAgentAndService:true);
+            Logger.Info("Find "+pathBat+", i will install it and reboted, it's ok!", important:true);
 
             var p = new Process
             {
@@ -72,7 +71,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             while(!p.StandardOutput.EndOfStream)
                 output.AppendLine(p.StandardOutput.ReadLine());
 
-            Logger.Info("Bat output: " + Environment.NewLine + output, bothAgentAndService:true);
+            Logger.Info("Bat output: " + Environment.NewLine + output, important:true);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             }
             catch (Exception e)
             {
-                Logger.Error("Error on extracting zip archive: " + autoUpdateInfo.FileName + ". ", e, bothAgentAndService:true);
+                Logger.Error("Error on extracting zip archive: " + autoUpdateInfo.FileName + ". ", e, important:true);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
                 if (!System.IO.File.Exists(pathToFirstFile) && !System.IO.Directory.Exists(pathToFirstFile))
                     return false;
 
-                Logger.Info("Found file " + fileNameOfFirstFile + " in " + pathToFirstFile + ". I will not unpack the archive.", bothAgentAndService:true);
+                Logger.Info("Found file " + fileNameOfFirstFile + " in " + pathToFirstFile + ". I will not unpack the archive.", important:true);
                 return true;
             }
         }

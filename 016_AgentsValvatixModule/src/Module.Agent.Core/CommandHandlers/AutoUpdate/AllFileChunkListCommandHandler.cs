@@ -28,7 +28,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             try
             {
                 var completeFilesInformation = JsonConvert.DeserializeObject<List<CompleteFileInformation>>(args);               
-                logger.Info($"Receive in {nameof(AllFileChunkListCommandHandler)} total files: {completeFilesInformation.Count}", bothAgentAndService: true);
+                logger.Info($"Receive in {nameof(AllFileChunkListCommandHandler)} total files: {completeFilesInformation.Count}", important: true);
 
                 var fileListWhichNeedUpdate = new List<CompleteFileInformation>();
 
@@ -61,7 +61,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             }
             catch (Exception e)
             {
-                logger.Error(e, bothAgentAndService:true);
+                logger.Error(e, important:true);
                 return CommandExecutionResult.CreateFailed(e);
             }
         }
@@ -111,7 +111,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
                 fileStream.SetLength(fullBytesLength);
             }
 
-            logger.Info("Create temp file " + autoUpdateInfo.FullPathToTempFile, bothAgentAndService:true);
+            logger.Info("Create temp file " + autoUpdateInfo.FullPathToTempFile, important:true);
         }
     }    
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Agents.Valvatix.Module.CommandHandlers.GetLogList;
 using Agents.Valvatix.Module.Interfaces;
-using Agents.Valvatix.Module.ModuleSpecificInterfaces;
 
 namespace Agents.Valvatix.Module.CommandHandlers.Upload
 {

@@ -7,7 +7,6 @@ using Agents.Valvatix.Module.Core;
 using Agents.Valvatix.Module.Dto;
 using Agents.Valvatix.Module.Interfaces;
 using Agents.Valvatix.Module.Logging;
-using Agents.Valvatix.Module.ModuleSpecificInterfaces;
 using Newtonsoft.Json;
 using ICommandHandler = Agents.Valvatix.Module.Interfaces.ICommandHandler;
 

@@ -11,6 +11,6 @@ namespace Agents.Valvatix.Module.Core.CommandExcutionResultModel
         }
         public void Visit(DoneCommandExecutionResults result) => logger.Info("Command is finished: " + result.Comment, true);
         public void Visit(FailedCommandExecutionResult result) => logger.Error("Command is failed: " + result.Comment, true);
-        public void Visit(RepeatCommandExecutionResults result) => logger.Info($"Command is pending for {result.RepeatAfter}", debug: false);
+        public void Visit(RepeatCommandExecutionResults result) => logger.Info($"Command is pending for {result.RepeatAfter}", important: false);
     }
 }

@@ -1,5 +1,4 @@
 using Agents.Valvatix.Module.Api;
-using Agents.Valvatix.Module.ModuleSpecificInterfaces;
 
 namespace Agents.Valvatix.Module.Core.CommandExcutionResultModel
 {
