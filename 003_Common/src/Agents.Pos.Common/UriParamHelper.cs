@@ -1,9 +1,12 @@
 namespace Agents.Pos.Common
 {
+    using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
     public static class UriParamHelper
     {
+        private static readonly JsonSerializerSettings AsWritten = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
+
         /// <summary>A query parameter's value: the value as JSON writes it, without the quotes of a JSON string.</summary>
         public static string SerializeUriParam(object value)
         {
@@ -12,8 +15,8 @@ namespace Agents.Pos.Common
                 return null;
             }
 
-            var token = JToken.Parse(JsonHelper.Serialize(value));
-            return token.Type == JTokenType.String ? token.Value<string>() : token.ToString(Newtonsoft.Json.Formatting.None);
+            var token = JsonConvert.DeserializeObject<JToken>(JsonHelper.Serialize(value), AsWritten);
+            return token.Type == JTokenType.String ? token.Value<string>() : token.ToString(Formatting.None);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Slow
                 return null;
             }
 
-            validator.Validate(request.OrderAndLimits, verifyClosedOrder: true);
+            validator.Validate(request.OrderAndLimits, allowEmptyOrder: true);
             return Sender.SendCheckin(request, footerBuilder, syncTimeout);
         }
 

@@ -22,7 +22,7 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Slow
 
         public override CheckinResult DoRemote(CheckinWithMagicCodesArgs request)
         {
-            validator.Validate(request.OrderAndLimits, verifyClosedOrder: true);
+            validator.Validate(request.OrderAndLimits, allowEmptyOrder: true);
             return Sender.SendCheckinWithMagicCodes(request, footerBuilder, syncTimeout);
         }
 

@@ -139,8 +139,8 @@ namespace Agents.Pos.Velmerix.Rk.Daemon
             }
 
             var dbContextFactory = DbContextFactory.Sqlite(
-                dbFile: Path.Combine(dbPath, "rkpos.db"),
-                isDetailedSqlLogging: configuration.AppSettings.Plugin.IsDetailedSqlLogging);
+                fullFilePath: Path.Combine(dbPath, "rkpos.db"),
+                isSqlDetailedLogging: configuration.AppSettings.Plugin.IsDetailedSqlLogging);
 
             using (var dbContext = dbContextFactory.Create("InitializeDb"))
                 dbContext.Migrate();

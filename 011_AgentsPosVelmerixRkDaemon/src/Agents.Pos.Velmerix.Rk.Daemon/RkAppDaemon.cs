@@ -1,8 +1,10 @@
+using System.IO;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Velmerix.Bll.Workflows;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Daemon.EndPoint;
 using JetBrains.Annotations;
+using Newtonsoft.Json;
 using NLog;
 using Agents.Pos.Core.Operations;
 
@@ -17,6 +19,15 @@ namespace Agents.Pos.Velmerix.Rk.Daemon
         [NotNull]
         public IFarCards Controller => dependencies.FarCardsController;
         
+        /// <summary>
+        /// Настройки r_keeper-агента из файла RkAppSettings.json в каталоге <paramref name="directory"/>.
+        /// </summary>
+        [NotNull]
+        public static RkAppSettings LoadSettings([NotNull] string directory)
+        {
+            return JsonConvert.DeserializeObject<RkAppSettings>(File.ReadAllText(Path.Combine(directory, AppSettingsFileName)));
+        }
+
         public RkAppDaemon Start(
             [NotNull] IVelmerixWorkflow posOperationFactory,
             [NotNull] IOperationExecutor posOperationExecutor,

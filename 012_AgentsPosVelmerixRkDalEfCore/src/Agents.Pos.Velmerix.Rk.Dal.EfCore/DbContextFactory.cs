@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Agents.Pos.Velmerix.Rk.Bll.Databases;
 using NLog;
 
 namespace Agents.Pos.Velmerix.Rk.Dal

@@ -5,12 +5,16 @@ namespace Agents.Pos.Core.Metrics
         Unknown,
         Local,
         Remote,
-        SwitchedToLocal
+        SwitchedToLocal,
+        RemoteAndLocal,
+        Online,
+        Offline
     };
 
     public enum MetricLevel
     {
         Unknown,
+        Debug = 1,
         Normal = 2,
         Error = 5
     }

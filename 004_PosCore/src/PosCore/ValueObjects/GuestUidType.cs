@@ -14,6 +14,18 @@ namespace Agents.Pos.Core.ValueObjects
 
         LongCode = 5,
 
-        All = 6
+        All = 6,
+
+        CardNumber = MagnetCard,
+
+        QrLogin = Id,
+
+        Auto = All,
+
+        TrackNumber = 7,
+
+        ExtId = 8,
+
+        InternalId = 9
     }
 }

@@ -3,6 +3,7 @@ using Agents.Pos.ApiV2.ApiClient.Exceptions;
 using Agents.Pos.ApiClientBase;
 using Agents.TinyWorker;
 using TinyClient;
+using ExceptionHelper = Agents.Pos.ApiV2.ApiClient.Exceptions.ExceptionHelper;
 
 
 namespace Agents.Pos.Core.Jobs

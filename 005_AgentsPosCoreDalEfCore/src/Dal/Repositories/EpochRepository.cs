@@ -18,8 +18,8 @@ namespace Agents.Pos.Core.Dal.Repositories
             using (var context = contextFactory.Create())
             {
                 var epoch = context.Epochs.FirstOrDefault();
-                var largeRevision = context.Guests.DefaultIfEmpty().Max(g => g.LargeDataRevision);
-                var smallRevision = context.Guests.DefaultIfEmpty().Max(g => g.SmallDataRevision);
+                var largeRevision = context.Guests.Max(g => (long?) g.LargeDataRevision) ?? 0;
+                var smallRevision = context.Guests.Max(g => (long?) g.SmallDataRevision) ?? 0;
 
                 return new Epoch(epoch?.EpochNum ?? 0, smallRevision, largeRevision);
             }

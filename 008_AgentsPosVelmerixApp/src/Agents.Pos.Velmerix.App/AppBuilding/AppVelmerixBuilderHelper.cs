@@ -1,17 +1,12 @@
 using System;
 using Agents.Pos.ApiV2.ApiClient.Batching;
 using Agents.Pos.Core;
-using Agents.Pos.Core.ApiClient;
-using Agents.Pos.Core.ApiClient.Contracts;
 using Agents.Pos.Core.Dal;
 using Agents.Pos.Core.Dal.Repositories;
 using Agents.Pos.Core.DalInterfaces;
 using Agents.Pos.Core.Jobs.Configurations;
 using Agents.Pos.Core.Metrics;
-using Agents.Pos.Core.PromocodePromotion;
 using Agents.Pos.Core.Settings;
-using Agents.Pos.Core.Workflows;
-using Agents.Pos.Core.Workflows.Datacontracts;
 using Agents.Pos.Velmerix.App.Settings;
 using Agents.Pos.Velmerix.Bll.Cheques;
 using Agents.Pos.Velmerix.Bll.Jobs;

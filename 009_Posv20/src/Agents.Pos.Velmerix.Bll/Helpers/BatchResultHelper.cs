@@ -25,7 +25,7 @@ namespace Agents.Pos.Velmerix.Bll.Helpers
             }
         }
 
-        public static Promocode TryParsePromocode(string responseChequeFooter)
+        public static Promocode TryParsePromocode(this string responseChequeFooter)
         {
             if (string.IsNullOrWhiteSpace(responseChequeFooter))
             {

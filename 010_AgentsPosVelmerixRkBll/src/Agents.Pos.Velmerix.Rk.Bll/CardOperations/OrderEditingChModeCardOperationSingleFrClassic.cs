@@ -5,7 +5,6 @@ using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
 using Agents.Pos.Velmerix.Bll.Operations.DTO;
 using Agents.Pos.Velmerix.Bll.Workflows;
-using Agents.Pos.Velmerix.ERpCommonInterface.Rk7;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
 using Agents.Pos.Velmerix.Rk.Bll.Converters;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards;
@@ -69,7 +68,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 var rk7Order = rk7OrderDataProvider.GetFilteredDataAsync(Param.Cheque.ChequeData.OrderGuid).Result;
                 
                 PosOperationExecutor.Do(PosOperationFactory.Reset.WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging()
+                    .WithLogging(false)
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     
@@ -84,7 +83,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 var productLimits = productLimitsFactory.GetProductLimits(cheque.ChequeData.Lines);
 
                 var result = PosOperationExecutor.Do(PosOperationFactory.Checkin.WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging()
+                    .WithLogging(false)
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     CheckinArgs.BySearch(customerData.Credential, DomainSpecificTypes.UserSearchScope.PaymentSystems, posOrder, productLimits.ToArray()));

@@ -3,7 +3,6 @@ using System.Linq;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
 using Agents.Pos.Velmerix.Bll.Operations.DTO;
-using Agents.Pos.Velmerix.ERpCommonInterface.Rk7;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
 using Agents.Pos.Velmerix.Rk.Bll.Converters;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards;
@@ -72,7 +71,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 {
                     customerResult = PosOperationExecutor.Do(PosOperationFactory.UpdateOrderWithMagicCodes
                             .WithGlobalRequestId(GlobalRequestId)
-                            .WithLogging()
+                            .WithLogging(false)
                             .WithMetrics(PosMetricSender)
                             .WithTerminalInfo(Param?.Cheque?.StationCode),
                         new UpdateOrderWithMagicCodesArgs(posOrder, productLimits.ToArray(),
@@ -82,7 +81,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 {
                     customerResult = PosOperationExecutor.Do(PosOperationFactory.CheckinWithMagicCodes
                             .WithGlobalRequestId(GlobalRequestId)
-                            .WithLogging()
+                            .WithLogging(false)
                             .WithMetrics(PosMetricSender)
                             .WithTerminalInfo(Param?.Cheque?.StationCode),
                         CheckinWithMagicCodesArgs.BySearch(customerData.Credential,

@@ -26,6 +26,7 @@ using Module.Rk7XmlInterface.Client.Dto.Request;
 using Module.Rk7XmlInterface.Client.Dto.Response;
 using Pos.Api.v2.Contracts;
 using Pos.Api.v2.Contracts.Notifications;
+using ReadOnlyCollectionsExtensions;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
 {
@@ -63,7 +64,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
             this.repoPriceLimits = repoPriceLimits;
             this.repoOrderPositions = repoOrderPositions;
             this.repoPayments = repoPayments;
-            ProcessingMethods = new List<Action<Notification>> { this.ProcessNotification }.AsReadOnlyList();
+            ProcessingMethods = new List<Action<Notification>> { this.ProcessNotification, this.ProcessAutoClose }.AsReadOnlyList();
         }
 
         protected override IReadOnlyCollection<Notification> GetNotification()

@@ -54,10 +54,10 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 posOperationFactory,
                 posOperationExecutor,
                 posMetricSender,
-                printDoc: null,
-                fiscalFields: null,
-                deliveryClaimHandler: null,
-                appSettings: configuration.AppSettings,
+                rk7ClassificatorsDataProvider: null,
+                rk7Client: null,
+                rk7Credentials: null,
+                settings: configuration.AppSettings,
                 param: param,
                 NLog.LogManager.GetCurrentClassLogger())
         {

@@ -3,6 +3,7 @@ using Agents.Pos.Common.DataProvider;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Module.Rk7XmlInterface.Client;
 using Module.Rk7XmlInterface.Client.Dto;
+using Module.Rk7XmlInterface.Client.Dto.Response;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.DataProvider
 {

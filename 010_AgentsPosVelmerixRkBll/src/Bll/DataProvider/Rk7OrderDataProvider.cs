@@ -35,7 +35,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.DataProvider
 				var queryResponse = await rk7Client.CallAsync<Rk7QueryResultGetOrder>(request);
                 
                 // check response
-                if ( !queryResponse.Status.Equals( Rk7QueryResultStatusEnum.OK ) )
+                if ( !queryResponse.Status.Equals( Rk7QueryResultStatusEnum.Ok ) )
                     throw new System.Exception("Error call xml interface method GetOrder with param [" + filter + "], message [" + queryResponse.ErrorText + "]");
 
                 return queryResponse.Order;

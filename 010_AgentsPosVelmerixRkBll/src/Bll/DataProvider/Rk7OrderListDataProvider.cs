@@ -56,7 +56,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.DataProvider
                 logger.Debug("response [" + XmlSerializerHelper.Current.SerializeToXml(queryResponse, Encoding.UTF8) + "]");
 
                 // check response
-                if (!queryResponse.Status.Equals( Rk7QueryResultStatusEnum.OK ) )
+                if (!queryResponse.Status.Equals( Rk7QueryResultStatusEnum.Ok ) )
                     throw new System.Exception(
                         string.Format("Error call xml interface method GetOrderList with param [{0}], message [{1}]",
                                       filter,

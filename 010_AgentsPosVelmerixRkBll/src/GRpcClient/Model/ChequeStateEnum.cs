@@ -126,7 +126,22 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Model
         /// <summary>
         ///     Заказ возвращен
         /// </summary>
-        RefundComplete = 1055
+        RefundComplete = 1055,
+
+        /// <summary>
+        ///     Пречек напечатан (состояния от завершенного пречека и далее)
+        /// </summary>
+        OrderingPrinted = PrechequeComplete,
+
+        /// <summary>
+        ///     Пречек закрыт (состояния от завершенного пречека и далее)
+        /// </summary>
+        PreChequeClosed = PrechequeComplete,
+
+        /// <summary>
+        ///     Заказ оплачен (состояния от оплаты и далее)
+        /// </summary>
+        OrderingPays = PayComplete
 
 #endregion
     }

@@ -5,6 +5,7 @@ using Agents.Pos.Velmerix.Rk.Bll.Model;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
 
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 
 namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
 {
@@ -31,31 +32,31 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         public IList<OrderPositionInfo> GetByChequeGuid(string chequeGuid)
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(GetByChequeGuid)))
-                return rk6Repo.OrderPositions.Where(e => string.Equals(e.ChequeGuid, chequeGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                return rk6Repo.OrderPositions.Where(e => e.ChequeGuid.ToUpper() == (chequeGuid == null ? null : chequeGuid.ToUpperInvariant())).ToList();
         }
 
         public OrderPositionInfo GetByGuid(string guid)
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(GetByGuid)))
-                return rk6Repo.OrderPositions.SingleOrDefault(e => string.Equals(e.Guid, guid, StringComparison.InvariantCultureIgnoreCase));
+                return rk6Repo.OrderPositions.SingleOrDefault(e => e.Guid.ToUpper() == (guid == null ? null : guid.ToUpperInvariant()));
         }
 
         public IList<OrderPositionInfo> GetByOrderGuid(string orderGuid)
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(GetByOrderGuid)))
-                return rk6Repo.OrderPositions.Where(e => string.Equals(e.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                return rk6Repo.OrderPositions.Where(e => e.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())).ToList();
         }
 
         public IList<OrderPositionInfo> GetByPrechequeGuid(string prechequeGuid)
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(GetByPrechequeGuid)))
-                return rk6Repo.OrderPositions.Where(e => string.Equals(e.PrechequeGuid, prechequeGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                return rk6Repo.OrderPositions.Where(e => e.PrechequeGuid.ToUpper() == (prechequeGuid == null ? null : prechequeGuid.ToUpperInvariant())).ToList();
         }
 
         public OrderPositionInfo GetByUni(string orderGuid, int uni)
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(GetByUni)))
-                return rk6Repo.OrderPositions.SingleOrDefault(e => string.Equals(e.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase) && e.Uni == uni);
+                return rk6Repo.OrderPositions.SingleOrDefault(e => e.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant()) && e.Uni == uni);
         }
 
         public void Remove(long id)
@@ -99,7 +100,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(HasPrechequePositions)))
             {
-                return rk6Repo.OrderPositions.Any(op => string.Equals(op.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)
+                return rk6Repo.OrderPositions.Any(op => op.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())
                     && op.IsPrechequeChecked == isPrechequeChecked);
             }
         }
@@ -108,7 +109,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(HasChequePositions)))
             {
-                return rk6Repo.OrderPositions.Any(op => string.Equals(op.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)
+                return rk6Repo.OrderPositions.Any(op => op.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())
                     && op.IsChequeChecked == isChequeChecked);
             }
         }
@@ -117,7 +118,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         {
             using (var rk6Repo = dataContextFactory.Create(nameof(HasPositions)))
             {
-                return rk6Repo.OrderPositions.Any(op => string.Equals(op.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase));
+                return rk6Repo.OrderPositions.Any(op => op.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant()));
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Agents.Pos.Velmerix.Rk.Bll.Model;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 
 namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
 {
@@ -28,13 +29,13 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         public IList<PaymentInfo> GetByOrderGuid(string orderGuid)
         {
             using (var db = dataContextFactory.Create(nameof(GetByOrderGuid)))
-                return db.Payments.Where(e => string.Equals(e.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                return db.Payments.Where(e => e.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())).ToList();
         }
 
         public IList<PaymentInfo> GetByChequeGuid(string chequeGuid)
         {
             using (var db = dataContextFactory.Create(nameof(GetByChequeGuid)))
-                return db.Payments.Where(e => string.Equals(e.ChequeGuid, chequeGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                return db.Payments.Where(e => e.ChequeGuid.ToUpper() == (chequeGuid == null ? null : chequeGuid.ToUpperInvariant())).ToList();
         }
 
         public void Save(PaymentInfo payment)

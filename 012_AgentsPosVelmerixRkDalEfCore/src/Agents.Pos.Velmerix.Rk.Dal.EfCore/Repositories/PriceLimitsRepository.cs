@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Agents.Pos.Velmerix.Rk.Bll.Model;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
+using Microsoft.EntityFrameworkCore;
 
 namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
 {
@@ -24,13 +25,13 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         public PriceLimitInfo GetByGuid(string guid)
         {
             using (var db = dataContextFactory.Create(nameof(GetByGuid)))
-                return db.PriceLimits.FirstOrDefault(pl => string.Equals(pl.Guid, guid, StringComparison.InvariantCultureIgnoreCase));
+                return db.PriceLimits.FirstOrDefault(pl => pl.Guid.ToUpper() == (guid == null ? null : guid.ToUpperInvariant()));
         }
 
         public PriceLimitInfo GetByObjectId(string objectId)
         {
             using (var db = dataContextFactory.Create(nameof(GetByObjectId)))
-                return db.PriceLimits.FirstOrDefault(pl => string.Equals(pl.ObjectId, objectId, StringComparison.InvariantCultureIgnoreCase));
+                return db.PriceLimits.FirstOrDefault(pl => pl.ObjectId.ToUpper() == (objectId == null ? null : objectId.ToUpperInvariant()));
         }
 
         public void Remove(long id)

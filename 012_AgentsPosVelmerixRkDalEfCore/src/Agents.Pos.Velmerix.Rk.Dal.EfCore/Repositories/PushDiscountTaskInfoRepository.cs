@@ -4,6 +4,7 @@ using Agents.Pos.Velmerix.Rk.Bll.Model;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
 
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 
 namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
 {

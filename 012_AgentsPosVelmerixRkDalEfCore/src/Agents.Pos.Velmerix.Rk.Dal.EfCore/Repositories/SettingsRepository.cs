@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Agents.Pos.Velmerix.Rk.Bll.Model;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
+using Microsoft.EntityFrameworkCore;
 
 namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
 {
@@ -25,7 +26,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         public SettingInfo GetByName(string settingName)
         {
             using (var db = dataContextFactory.Create(nameof(GetByName)))
-                return db.Settings.FirstOrDefault(s => string.Equals(s.SettingName, settingName, StringComparison.InvariantCultureIgnoreCase));
+                return db.Settings.FirstOrDefault(s => s.SettingName.ToUpper() == (settingName == null ? null : settingName.ToUpperInvariant()));
         }
 
         public IList<SettingInfo> GetAll()

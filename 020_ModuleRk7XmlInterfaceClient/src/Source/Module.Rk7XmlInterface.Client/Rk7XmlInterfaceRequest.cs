@@ -113,14 +113,14 @@ namespace Module.Rk7XmlInterface.Client
             Rk7OrderCmdItem order,
             Rk7RefItemBase station,
             Rk7RefItemBase cashier,
-            Rk7RefItemBase receiptMaket,
-            Rk7RefItemBase invoiceMaket,
-            List<Rk7PoPayCmdItem> payments,
-            List<Rk7PoPrintCheckCmdItem> printChecks,
-            string lockGuid,
-            bool isCalcBySeats,
-            bool isSendToVdu,
-            int seat)
+            Rk7RefItemBase receiptMaket = null,
+            Rk7RefItemBase invoiceMaket = null,
+            List<Rk7PoPayCmdItem> payments = null,
+            List<Rk7PoPrintCheckCmdItem> printChecks = null,
+            string lockGuid = null,
+            bool isCalcBySeats = false,
+            bool isSendToVdu = true,
+            int seat = 0)
         {
             if (order == null)
             {
@@ -253,6 +253,24 @@ namespace Module.Rk7XmlInterface.Client
                     }
                 }
             };
+        }
+
+        public static Rk7XmlInterfaceRequest GetRefData(
+            Rk7ReferenceEnum refName,
+            string refItemIdent,
+            string refItemGuid,
+            string propMask,
+            List<Rk7PropFilter> filters = null,
+            bool twoTableMode = false)
+        {
+            // twoTableMode: элементы справочника вместе с дочерними элементами (две таблицы)
+            return GetRefData(
+                refName,
+                refItemIdent,
+                refItemGuid,
+                propMask,
+                withChildItems: twoTableMode ? Rk7WithChildItemsEnum.All : Rk7WithChildItemsEnum.None,
+                propFilters: filters);
         }
 
         public static Rk7XmlInterfaceRequest SetRefData<TReferenceItem>(

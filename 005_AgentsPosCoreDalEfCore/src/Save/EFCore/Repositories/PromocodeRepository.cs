@@ -47,6 +47,23 @@ namespace Agents.Pos.Core.Dal.Repositories
             }
         }
 
+        public int Add(ReservedPromocode[] responsePromocodes)
+        {
+            using (var context = this.factory.Create("Add"))
+            {
+                var codes = responsePromocodes.Select(p => p.Promocode.PrintableValue).ToArray();
+                var existing = context.Promocodes.Where(p => codes.Contains(p.Code)).Select(p => p.Code).ToArray();
+                var added = responsePromocodes
+                            .Where(p => !existing.Contains(p.Promocode.PrintableValue))
+                            .GroupBy(p => p.Promocode.PrintableValue)
+                            .Select(g => new PromocodeStoredItem {Code = g.Key, WhenExpireUtc = g.First().WhenExpireUtc})
+                            .ToArray();
+                context.Promocodes.AddRange(added);
+                context.SaveChanges();
+                return added.Length;
+            }
+        }
+
         public void RemoveExpiredPromocodes(DateTime validToUtc)
         {
             using (var context = this.factory.Create("RemoveExpiredPromocodes"))

@@ -13,7 +13,7 @@ namespace Agents.Pos.Offliner.DataContracts
 
         public Epoch ToInfo()
         {
-            return new Epoch(EpochNumber, LargeRevision, SmallRevision);
+            return new Epoch(EpochNumber, SmallRevision, LargeRevision);
         }
         public override string ToString()
         {

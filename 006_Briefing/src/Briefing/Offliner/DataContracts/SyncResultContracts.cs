@@ -21,6 +21,8 @@ namespace Agents.Pos.Offliner.DataContracts
     {
         Unknown = 0,
         Ok = 1,
+        Success = Ok,
+        EpochRecatedMismatch = 2,
         NeedDataContractResyncronize = 3,
         EpochMismatch = 4,
         OfflineDenied = 5,

@@ -36,7 +36,7 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
 
         public override CheckinResult DoRemote(OrderAndLimits request)
         {
-            validator.Validate(request, needValidateBody:false);
+            validator.Validate(request, allowEmptyOrder:false);
             var order = CreateOrUpdate(request);
             if (order.Guest == null && (string.IsNullOrEmpty(request.Order.TableNumber) || request.Order.TableNumber == "0")) // стол не выбран
             {
@@ -61,7 +61,7 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
 
         public override CheckinResult DoLocal(OrderAndLimits orderAndLimits)
         {
-            validator.Validate(orderAndLimits, needValidateBody:false);
+            validator.Validate(orderAndLimits, allowEmptyOrder:false);
             var order = CreateOrUpdate(orderAndLimits);
             if (order.Promocode.IsEmpty)
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Agents.Pos.Velmerix.Bll.Extensions.FarCards;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Dto.FarCards;
 using Pos.Api.v2.Contracts;

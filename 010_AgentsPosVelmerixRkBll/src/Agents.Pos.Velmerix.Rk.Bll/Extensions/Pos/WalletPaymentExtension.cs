@@ -6,7 +6,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.Pos
 
     using Module.Rk7XmlInterface.Client.Dto;
     using Settings;
-    using Model;
+    using Agents.Pos.Velmerix.Rk.Bll.Model;
 
     public static class WalletPaymentExtension
     {

@@ -3,7 +3,6 @@ using System.Linq;
 using Agents.Pos.Core.Operations;
 using Agents.Pos.Velmerix.Bll.Operations;
 using Agents.Pos.Velmerix.Bll.Workflows;
-using Agents.Pos.Velmerix.Rk.Bll.Commands;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;

@@ -167,7 +167,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
 
         protected override IReadOnlyCollection<Notification> GetNotification()
         {
-            var notificationOrders = this.repoOrders.GetAllByStates(State.PrechequeInProgress, State.PrechequeComplete, State.PayInProgress);
+            var notificationOrders = this.repoOrders.GetAllByStates(new[] { State.PrechequeInProgress, State.PrechequeComplete, State.PayInProgress });
             this.Logger.Debug("notificationOrders:" + notificationOrders.JoinToString(", "));
             var notifications = this.PosOperationExecutor.Do(
                 RkOperationsHelper.WithTerminalInfo(

@@ -6,16 +6,12 @@ using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
 using Agents.Pos.Velmerix.Bll.Workflows;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
-using Agents.Pos.Velmerix.Rk.Bll.CouponOperations;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards;
-using Agents.Pos.Velmerix.Rk.Bll.Nc;
 using Agents.Pos.Velmerix.Rk.Bll.Converters;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
-using Agents.Pos.Velmerix.Rk.Bll.Repositories.Rk7;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Dto.EndPoint;
 using Module.Rk7XmlInterface.Client.Dto;
-using Message = Agents.Pos.Velmerix.Rk.Dto.EndPoint.Message;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
 {

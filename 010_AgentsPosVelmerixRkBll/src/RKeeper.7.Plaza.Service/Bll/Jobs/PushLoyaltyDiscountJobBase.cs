@@ -11,7 +11,6 @@ using Agents.Pos.Velmerix.Rk.Bll.Extensions.Pos;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.RKeeper;
 using Agents.Pos.Velmerix.Rk.Bll.Helpers;
 using Agents.Pos.Velmerix.Rk.Bll.Model;
-using Agents.Pos.Velmerix.Rk.Bll.Models;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Bll.Xml;
 using Agents.TinyWorker;

@@ -14,7 +14,6 @@ using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Bll.Xml;
 using Agents.TinyWorker;
 using Module.Rk7XmlInterface.Client;
-using Module.Rk7XmlInterface.Client.Api;
 using Module.Rk7XmlInterface.Client.Dto;
 
 using NLog;

@@ -11,7 +11,6 @@ using Guard = Dawn.Guard;
 using Module.Rk7XmlInterface.Client.Dto;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.Model;
 using System.Diagnostics;
-using Module.Rk7XmlInterface.Client.Api;
 using Module.Rk7XmlInterface.Client.Dto.Request;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.Jobs

@@ -13,7 +13,6 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
     using Agents.Pos.Velmerix.Rk.Bll.Converters;
     using Agents.Pos.Velmerix.Rk.Bll.DataProvider.Dto;
     using Agents.Pos.Velmerix.Rk.Bll.Extensions;
-    using Agents.Pos.Velmerix.Rk.Bll.Extensions.Exceptions;
     using Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards;
     using Agents.Pos.Velmerix.Rk.Bll.Extensions.Model;
     using Agents.Pos.Velmerix.Rk.Bll.Extensions.Pos;
@@ -21,7 +20,6 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
     using Agents.Pos.Velmerix.Rk.Bll.Model;
     using Agents.Pos.Velmerix.Rk.Bll.Repositories;
     using Agents.Pos.Velmerix.Rk.Bll.Settings;
-    using Agents.Pos.Velmerix.Rk.Bll.Taxes;
     using Agents.Pos.Velmerix.Rk.Dto.EndPoint;
     using Agents.Pos.Velmerix.Rk.Dto.FarCards;
 
@@ -38,6 +36,39 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
         private readonly IOrderInfoRepository repoOrders;
         private readonly OrderConverter orderConverter;
         private readonly ProductLimitsFactory productLimitsFactory;
+
+        public SaleChModeTransactionSingleFr(
+            IVelmerixWorkflow posOperationFactory,
+            IOperationExecutor posOperationExecutor,
+            MetricSender posMetricSender,
+            Agents.Pos.Common.DataProvider.IFilteredDataProvider<Module.Rk7XmlInterface.Client.Dto.Rk7ReferenceInfoClassificatorGroups, ClassificatorsFilter> rk7ClassificatorsDataProvider,
+            IOrderInfoRepository repoOrders,
+            RkAppSettings settings,
+            TransactionsExParam param,
+            OrderConverter orderConverter,
+            ProductLimitsFactory productLimitsFactory)
+            : this(posOperationFactory, posOperationExecutor, posMetricSender, rk7ClassificatorsDataProvider, repoOrders, settings, param,
+                orderConverter, productLimitsFactory, NLog.LogManager.GetCurrentClassLogger())
+        {
+        }
+
+        protected SaleChModeTransactionSingleFr(
+            IVelmerixWorkflow posOperationFactory,
+            IOperationExecutor posOperationExecutor,
+            MetricSender posMetricSender,
+            Agents.Pos.Common.DataProvider.IFilteredDataProvider<Module.Rk7XmlInterface.Client.Dto.Rk7ReferenceInfoClassificatorGroups, ClassificatorsFilter> rk7ClassificatorsDataProvider,
+            IOrderInfoRepository repoOrders,
+            RkAppSettings settings,
+            TransactionsExParam param,
+            OrderConverter orderConverter,
+            ProductLimitsFactory productLimitsFactory,
+            NLog.ILogger logger)
+            : base(posOperationFactory, posOperationExecutor, posMetricSender, rk7ClassificatorsDataProvider, null, null, settings, param, logger)
+        {
+            this.repoOrders = repoOrders;
+            this.orderConverter = orderConverter;
+            this.productLimitsFactory = productLimitsFactory;
+        }
 
         protected override TransactionsExResp Execute()
         {
@@ -117,8 +148,8 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 this.Param?.Cheque?.StationCode),
                 new OrderAndLimits(
                 order: o,
-                productLimits: productLimits.ToArray(),
-                returnFullOrder: false));
+                limits: productLimits.ToArray(),
+                isAnonymousMa: false));
 
             var posDiscounts = checkInResult.ToAppliedDiscounts();
 
@@ -143,8 +174,8 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     this.Param?.Cheque?.StationCode),
                     new OrderAndLimits(
                     order: o,
-                    productLimits: productLimits.ToArray(),
-                    returnFullOrder: false));
+                    limits: productLimits.ToArray(),
+                    isAnonymousMa: false));
 
                 lock (VelmeRixCommon.OrderStateLockAnchor)
                 {
@@ -170,9 +201,9 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                         this.Param?.Cheque?.StationCode),
                         new PayArgs(
                             orderId: new Guid(cheque.ChequeData.OrderGuid),
-                            tickedId: fiscalChequeId,
-                            walletPayments: walletPayments.ToArray(),
-                            appliedDiscounts: this.HasSolvonorDiscounts(cheque.ChequeData) ? posDiscounts : null));
+                            transactionId: fiscalChequeId,
+                            payments: walletPayments.ToArray(),
+                            discounts: this.HasSolvonorDiscounts(cheque.ChequeData) ? posDiscounts : null));
 
                     lock (VelmeRixCommon.OrderStateLockAnchor)
                     {
@@ -205,7 +236,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 this.Param?.Cheque?.StationCode),
                 new CloseOrderArgs(
                     orderId: o.Id,
-                    bonusBaseSum: sumForBonus));
+                    sumForBonus: sumForBonus));
 
             lock (VelmeRixCommon.OrderStateLockAnchor)
             {

@@ -49,7 +49,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
 
             this.logger.Debug($"Order state [{order.State}]");
 
-            this.repoOrderPositions.ChequeCheckAllPositions(this.Param.Cheque.ChequeData.ChequeGuid, false);
+            this.repoOrderPositions.ChequeCheckAllPositions(this.Param.Cheque.ChequeData.OrderGuid, false);
 
             return new TransactionsExResp
             {

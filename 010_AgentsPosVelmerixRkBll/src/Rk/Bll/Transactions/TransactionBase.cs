@@ -90,6 +90,11 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
             }
         }
 
+        protected IPosOperation<TReq, TResp> WithTerminalInfo<TReq, TResp>(IPosOperation<TReq, TResp> operation, string cashStation)
+        {
+            return operation.WithTerminalInfo(cashStation);
+        }
+
         public ITransaction SetGlobalRequestId(Guid globalRequestId)
         {
             this.GlobalRequestId = globalRequestId;

@@ -77,7 +77,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 configuration: configuration,
                 productLimitsFactory: productLimitsFactory,
                 orderConverter: orderConverter,
-                orderLinesConveter: orderLinesConverter);
+                orderLinesConverter: orderLinesConverter);
 
             this.saleTransactionFactory = new SaleChModeTransactionFactory(
                 posOperationFactory: this.posOperationFactory,
@@ -92,7 +92,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 configuration: configuration,
                 orderConverter: orderConverter,
                 productLimitsFactory: productLimitsFactory,
-                orderLinesConveter: orderLinesConverter);
+                orderLinesConverter: orderLinesConverter);
 
             this.returnTransactionFactory = new ReturnChModeTransactionFactory(
                 posOperationFactory: this.posOperationFactory,

@@ -5,7 +5,7 @@ using Agents.Pos.Common;
 using Agents.Pos.Common.DataProvider;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
-using Agents.Pos.Velmerix.Bll.VelmeRixCommon;
+using static Agents.Pos.Velmerix.Bll.VelmeRixCommon;
 using Agents.Pos.Velmerix.Bll.Workflows;
 using Agents.Pos.Velmerix.Rk.Bll.DataProvider.Dto;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions.Pos;
@@ -20,6 +20,7 @@ using Module.Rk7XmlInterface.Client.Dto.Response;
 using NLog;
 using Pos.Api.v2.Contracts;
 using Pos.Api.v2.Contracts.Notifications;
+using ReadOnlyCollectionsExtensions;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
 {
@@ -216,7 +217,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
         {
             var xmlRequest = Rk7XmlInterfaceRequestFactory.SaveOrder(cmd);
             var result = Rk7Client.CallAsync<Rk7QueryResultSaveOrder>(xmlRequest).GetAwaiter().GetResult();
-            if (!result.Status.Equals(Rk7QueryResultStatusEnum.OK))
+            if (!result.Status.Equals(Rk7QueryResultStatusEnum.Ok))
             {
                 throw new Exception("Error call xml interface method SaveOrder for order guid [" + cmd.Order.Guid + "], message [" + result.ErrorText + "]");
             }

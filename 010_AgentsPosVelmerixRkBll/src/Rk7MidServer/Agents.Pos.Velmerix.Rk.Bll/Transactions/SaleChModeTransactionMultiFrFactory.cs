@@ -3,14 +3,13 @@ using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
 using Agents.Pos.Velmerix.Rk.Bll.Converters;
 using Agents.Pos.Velmerix.Rk.Bll.DataProvider.Dto;
-using Agents.Pos.Velmerix.Rk.Bll.Diagnostics;
-using Agents.Pos.Velmerix.Rk.Bll.Metrics;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
-using Agents.Pos.Velmerix.Rk.Bll.Transactions.Dto;
 using Agents.Pos.Velmerix.Bll.Workflows;
 using Agents.Pos.Common.DataProvider;
 using Agents.Pos.Velmerix.Rk.Bll.Extensions;
+using Agents.Pos.Velmerix.Rk.Bll.Extensions.RKeeper;
+using Agents.Pos.Velmerix.Rk.Dto.EndPoint;
 
 using Dawn;
 using Module.Rk7XmlInterface.Client.Dto;
@@ -67,6 +66,23 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions {
             this.settings = settings;
             this.orderLinesConverter = orderLinesConverter;
 
+        }
+
+        public ITransaction GetInstance(TransactionsExParam param, Rk7Order rk7Order) {
+            logger.Debug("Execution begin");
+            try {
+                if (rk7Order.HasSolvonorPayments(settings) || rk7Order.HasSolvonorDiscounts(settings)) {
+                    return new SaleChModeTransactionMultiFrWithPays(posOperationFactory, posOperationExecutor, posMetricSender,
+                        rk7ClassificatorsDataProvider, rk7OrderListDataProvider, repoOrders, repoOrderPositions, repoPayments,
+                        settings, param, rk7Order, orderLinesConverter);
+                }
+
+                return new SaleChModeTransactionMultiFrAnonymous(posOperationFactory, posOperationExecutor, posMetricSender,
+                    rk7ClassificatorsDataProvider, rk7OrderListDataProvider, repoOrders, repoOrderPositions, repoPayments,
+                    settings, rk7Order, param, orderLinesConverter);
+            } finally {
+                logger.Debug("Execution end");
+            }
         }
 
     }

@@ -101,7 +101,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
             using (var dataContext = dataContextFactory.Create("GetListByOrderGuid"))
             {
                 return dataContext.Customers.Where(c =>
-                    string.Equals(c.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                    c.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())).ToList();
             }
         }
 

@@ -39,7 +39,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
             using (var dataContext = dataContextFactory.Create("GetByFiscalChequeGuid"))
             {
                 return dataContext.OrderFiscalCheques.FirstOrDefault(e =>
-                    string.Equals(e.FiscalChequeGuid, fiscalChequeGuid, StringComparison.InvariantCultureIgnoreCase));
+                    e.FiscalChequeGuid.ToUpper() == (fiscalChequeGuid == null ? null : fiscalChequeGuid.ToUpperInvariant()));
             }
         }
 
@@ -48,7 +48,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
             using (var dataContext = dataContextFactory.Create("GetByFiscalOrderGuid"))
             {
                 return dataContext.OrderFiscalCheques.FirstOrDefault(e =>
-                    string.Equals(e.FiscalOrderGuid, fiscalOrderGuid, StringComparison.InvariantCultureIgnoreCase));
+                    e.FiscalOrderGuid.ToUpper() == (fiscalOrderGuid == null ? null : fiscalOrderGuid.ToUpperInvariant()));
             }
         }
 
@@ -57,7 +57,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
             using (var dataContext = dataContextFactory.Create("GetByOrderGuid"))
             {
                 return dataContext.OrderFiscalCheques.Where(e =>
-                    string.Equals(e.OrderGuid, orderGuid, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                    e.OrderGuid.ToUpper() == (orderGuid == null ? null : orderGuid.ToUpperInvariant())).ToList();
             }
         }
 

@@ -46,7 +46,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
             using (var dataContext = dataContextFactory.Create("GetByGuid"))
             {
                 return dataContext.Orders.SingleOrDefault(oi =>
-                    string.Equals(oi.Guid, guid, StringComparison.InvariantCultureIgnoreCase));
+                    oi.Guid.ToUpper() == (guid == null ? null : guid.ToUpperInvariant()));
             }
         }
 

@@ -17,6 +17,18 @@ namespace Agents.Pos.Velmerix.Rk.Dto.FarCards
         [XmlElement(ElementName = "DOCUMENTDATA")] [JsonProperty(PropertyName = "DOCUMENTDATA", Required = Required.Default)]
         public DocumentData DocumentData { get; set; }
 
+        [XmlAttribute(AttributeName = "id")] [JsonProperty(PropertyName = "id", Required = Required.Default)]
+        public string Id { get; set; }
+
+        [XmlAttribute(AttributeName = "format")] [JsonProperty(PropertyName = "format", Required = Required.Default)]
+        public string Format { get; set; }
+
+        [XmlAttribute(AttributeName = "printerprofile")] [JsonProperty(PropertyName = "printerprofile", Required = Required.Default)]
+        public string PrinterProfile { get; set; }
+
+        [XmlElement(ElementName = "DATA")] [JsonProperty(PropertyName = "DATA", Required = Required.Default)]
+        public string Data { get; set; }
+
 
         public PrintDocument()
         {

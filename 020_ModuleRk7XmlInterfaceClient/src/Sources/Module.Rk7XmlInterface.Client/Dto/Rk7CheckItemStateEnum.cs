@@ -37,8 +37,23 @@ namespace Module.Rk7XmlInterface.Client.Dto
         [XmlEnum(Name = "6")] Closed = 6,
 
         /// <summary>
+        /// То же, что <see cref="Closed"/>
+        /// </summary>
+        [XmlIgnore] Payed = Closed,
+
+        /// <summary>
         /// Удаленный
         /// </summary>
-        [XmlEnum(Name = "7")] Deleted = 7
+        [XmlEnum(Name = "7")] Deleted = 7,
+
+        /// <summary>
+        /// Не приготовленный
+        /// </summary>
+        [XmlEnum(Name = "8")] NotCooked = 8,
+
+        /// <summary>
+        /// Переданный на склад
+        /// </summary>
+        [XmlEnum(Name = "9")] SentToWH = 9
     }
 }

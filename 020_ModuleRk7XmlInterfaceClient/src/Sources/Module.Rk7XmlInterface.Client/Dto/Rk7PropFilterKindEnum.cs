@@ -17,6 +17,11 @@ namespace Module.Rk7XmlInterface.Client.Dto.Request
         /// <summary>
         /// Объединение фильтров выбора через логическое "и"
         /// </summary>
-        [XmlEnum(Name = "AND")] And = 1
+        [XmlEnum(Name = "AND")] And = 1,
+
+        /// <summary>
+        /// Фильтр по свойству, сочетается с остальными через логическое "и" (то же, что <see cref="And"/>)
+        /// </summary>
+        [XmlIgnore] Prop = And
     }
 }

@@ -17,6 +17,16 @@ namespace Module.Rk7XmlInterface.Client.Dto.Request
         /// <summary>
         /// Учитывать
         /// </summary>
-        [XmlEnum(Name = "1")] True = 1
+        [XmlEnum(Name = "1")] True = 1,
+
+        /// <summary>
+        /// Значение задано как есть (то же, что <see cref="False"/>)
+        /// </summary>
+        [XmlIgnore] Ok = False,
+
+        /// <summary>
+        /// Значение задано маской (то же, что <see cref="True"/>)
+        /// </summary>
+        [XmlIgnore] Mask = True
     }
 }

@@ -37,6 +37,11 @@ namespace Module.Rk7XmlInterface.Client.Dto.Request
         [XmlEnum(Name = "Currencies")] Currencies = 5,
 
         /// <summary>
+        /// То же, что <see cref="Currencies"/>
+        /// </summary>
+        [XmlIgnore] Currency = Currencies,
+
+        /// <summary>
         /// Причины инкассации/внесения
         /// </summary>
         [XmlEnum(Name = "DepositCollectReasons")] DepositCollectReasons = 6,

@@ -64,8 +64,9 @@ namespace Agents.Pos.Core.Dal.Repositories
         {
             using (var context = this.contextFactory.Create("DeleteExpiredFinishedOrders"))
             {
+                var expiredBefore = DateTime.Now - expirationTimeSpan;
                 var orders = context.Orders.Where(order => order.FinishTime.HasValue &&
-                                                           (DateTime.Now - order.FinishTime.Value) >= expirationTimeSpan);
+                                                           order.FinishTime.Value <= expiredBefore);
 
                 context.RemoveRange(orders);
                 affectedRows = context.SaveChanges();

@@ -15,6 +15,7 @@ namespace Agents.Pos.Velmerix.Bll.Helpers
 	using Order = Core.Models.Order;
 	using OrderItem = Core.Commands.DataContracts.OrderItem;
 	using ProductLimit = Core.Commands.DataContracts.ProductLimit;
+	using WalletPayment = global::Pos.Api.v2.Contracts.WalletPayment;
 
 	public static class OrderVelmerixHelper
 	{

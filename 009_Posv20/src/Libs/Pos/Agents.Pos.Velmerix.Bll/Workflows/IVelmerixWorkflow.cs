@@ -31,7 +31,7 @@ namespace Agents.Pos.Velmerix.Bll.Workflows
 		IPosOperation<Guid[], Notification[]> GetNotifications { get; }
 		IPosOperation<Guid, UserData> GetUserBindedToOrder { get; }
 		IPosOperation<DateTime, NotificationsResult> GetFromNotifications { get; }
-		IPosOperation<Guid, (WalletPayment[], LoyaltyResult)> GetPayments { get; }
+		IPosOperation<Guid, (WalletPayment[] payments, LoyaltyResult loyalty)> GetPayments { get; }
 		IPosOperation<Guid, object> SimpleCloseOrder { get; }
 		IPosOperation<Guid, LoyaltyResult> GetLoyaltyResult { get; }
 	}

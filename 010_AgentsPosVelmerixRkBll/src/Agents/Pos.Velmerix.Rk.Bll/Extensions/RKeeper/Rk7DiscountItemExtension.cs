@@ -17,7 +17,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.RKeeper {
                          ts.DiscountCurrency2.Guid.Equals(guid)        ||
                          ts.DiscountAfterPrecheque.Guid.Equals(guid) ||
                          ts.DiscountAfterPrecheque2.Guid.Equals(guid) ||
-                         guid.IsBonusAsDiscount();
+                         BonusAsDiscountHelper.IsBonusAsDiscount(guid);
 
             return result && value.Amount != 0;
         }

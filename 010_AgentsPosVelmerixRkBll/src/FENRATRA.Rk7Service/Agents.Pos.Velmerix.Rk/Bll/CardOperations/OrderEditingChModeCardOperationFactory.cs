@@ -1,5 +1,6 @@
 #region Usings
 
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,6 +8,7 @@ using Agents.Pos.Common.DataProvider;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
 using Agents.Pos.Velmerix.Rk.Bll.Converters;
+using Agents.Pos.Velmerix.Rk.Bll.Extensions.Model;
 using Agents.Pos.Velmerix.Rk.Bll.FindEMailOperations;
 using Agents.Pos.Velmerix.Rk.Bll.Repositories;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
@@ -68,6 +70,46 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
             this.orderConverter = orderConverter;
             this.productLimitsFactory = productLimitsFactory;
             this.rk7OrderDataProvider = rk7OrderDataProvider;
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        public ICardOperation GetInstance(GetCardInfoExParam param)
+        {
+            var customerInfo = this.repoCustomers.GetByCardNumber(param.Card);
+            if (this.HasExternalPayments(customerInfo))
+            {
+                return new OrderEditingChModeCardOperationExternalPayments(
+                    this.posOperationFactory, this.posOperationExecutor, this.repoCustomers, this.orderConverter, param);
+            }
+
+            var incomeData = customerInfo.ToFindEMailIncomeData();
+            var infoList = this.repoCustomers.GetListByOrderGuid(param.Cheque.ChequeData.OrderGuid);
+
+            if (HasExceptionCondition(incomeData, infoList))
+            {
+                throw new InvalidOperationException($"Customer data not found in local DB by card number [{param.Card}]");
+            }
+
+            if (HasClassicCondition(incomeData, infoList))
+            {
+                return new OrderEditingChModeCardOperationSingleFrClassic(this.posOperationFactory, this.posOperationExecutor, this.posMetricSender,
+                    this.repoCustomers, this.repoOrders, this.repoPushDiscountTasks, this.configuration.AppSettings, param, this.orderConverter,
+                    this.productLimitsFactory, this.rk7OrderDataProvider);
+            }
+
+            if (incomeData.IsAnonymousMarketingAction)
+            {
+                return new OrderEditingChModeCardOperationSingleFrAnonymousMA(this.posOperationFactory, this.posOperationExecutor, this.posMetricSender,
+                    this.repoCustomers, this.repoOrders, this.repoPushDiscountTasks, this.configuration.AppSettings, param, this.orderConverter,
+                    this.productLimitsFactory, this.rk7OrderDataProvider);
+            }
+
+            return new OrderEditingChModeCardOperationSingleFrMagicCode(this.posOperationFactory, this.posOperationExecutor, this.posMetricSender,
+                this.repoCustomers, this.repoOrders, this.repoPushDiscountTasks, this.configuration.AppSettings, param, this.orderConverter,
+                this.productLimitsFactory);
         }
 
         #endregion

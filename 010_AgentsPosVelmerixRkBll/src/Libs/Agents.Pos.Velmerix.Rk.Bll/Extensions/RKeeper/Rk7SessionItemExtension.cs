@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Module.Rk7XmlInterface.Client.Dto;
+using Agents.Pos.Velmerix.Rk.Bll.Settings;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.RKeeper
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Agents.Pos.Common.DataProvider;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Core.Operations;
-using Agents.Pos.Velmerix.Bll.DataProvider.Dto;
 using Agents.Pos.Velmerix.Bll.Workflows;
 using Agents.Pos.Velmerix.Rk.Bll.Common;
 using Agents.Pos.Velmerix.Rk.Bll.DataProvider.Dto;
@@ -13,6 +12,7 @@ using Module.Rk7XmlInterface.Client.Dto;
 using Pos.Api.v2.Contracts;
 using Pos.Api.v2.Contracts.Notifications;
 using ReadOnlyCollectionsExtensions;
+using OperationsHelper = Agents.Pos.Velmerix.Rk.Bll.Common.OperationsHelper;
 
 namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
 {

@@ -176,7 +176,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             var appliedLimits = new List<ProductLimit>();
 
                             var checkinResult = PosOperationExecutor.Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId)
-                                                                                                       .WithLogging()
+                                                                                                       .WithLogging(false)
                                                                                                        .WithMetrics(PosMetricSender)
                                                                                                        .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                                         new OrderAndLimits(order2Pay, appliedLimits.ToArray()));
@@ -192,7 +192,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             {
                                 // ... передать позиции в IBM POS по вызову: Precheque
                                 PosOperationExecutor.Do(PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId)
-                                                                                     .WithLogging()
+                                                                                     .WithLogging(false)
                                                                                      .WithMetrics(PosMetricSender)
                                                                                      .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new OrderAndLimits(order2Pay, appliedLimits.ToArray()));
@@ -224,7 +224,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                                    .Sum(pi => pi.Amount);
                             // Проводим закрытие заказа в IBM POS
                             var closeResult = PosOperationExecutor.Do(PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId)
-                                                                                                    .WithLogging()
+                                                                                                    .WithLogging(false)
                                                                                                     .WithMetrics(PosMetricSender)
                                                                                                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new CloseOrderArgs(order2Pay.Id, totalSum));
@@ -251,7 +251,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     else
                     {
                         var chequeFooterResult = PosOperationExecutor.Do(PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId)
-                                                                                        .WithLogging()
+                                                                                        .WithLogging(false)
                                                                                         .WithMetrics(PosMetricSender)
                                                                                         .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new ChequeFooterArgs(new Guid(Param.Cheque.ChequeData.OrderGuid)));
@@ -262,7 +262,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 }
                 else
                 {
-                    tranRsp.TRResponse.PrintDocument = TRResponseFactory.GetPrintDocument(null, Settings.Print);
+                    tranRsp.TRResponse.PrintDocument = TRResponseFactory.GetPrintDocument((CloseResult)null, Settings.Print);
                 }
 
                 tranRsp.Result = 0;
@@ -297,7 +297,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 }
 
                 tranRsp.Result = 0;
-                tranRsp.TRResponse.PrintDocument = TRResponseFactory.GetPrintDocument(null, Settings.Print);
+                tranRsp.TRResponse.PrintDocument = TRResponseFactory.GetPrintDocument((CloseResult)null, Settings.Print);
                 tranRsp.TRResponse.ModifyOrder = null;
 
                 return tranRsp;

@@ -102,9 +102,9 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 }
 
                 var forcedAll = !repoOrderPositions.HasChequePositions(Param.Cheque.ChequeData.OrderGuid,
-                    onlyUnfiscal: true);
+                    isChequeChecked: false);
 
-                var orderPositions = repoOrderPositions.GetByOrderGuid(Param.Cheque.ChequeData.OrderGuid)
+                IList<OrderPositionInfo> orderPositions = repoOrderPositions.GetByOrderGuid(Param.Cheque.ChequeData.OrderGuid)
                     .Where(opi => Param.Cheque.ChequeData.Lines.Any(l =>
                         string.Equals(l.Uni, opi.Uni.ToString(), StringComparison.OrdinalIgnoreCase))).ToList();
                 UpdateOrderPositions(orderPositions);
@@ -148,7 +148,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
 
                             var prodLimits = new List<ProductLimit>();
                             var appliedDiscounts = PosOperationExecutor
-                                .Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId).WithLogging()
+                                .Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                     new OrderAndLimits(order, prodLimits.ToArray(), false))
                                 .ToAppliedDiscounts();
@@ -159,7 +159,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             {
                                 PosOperationExecutor
                                     .Do(
-                                        PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId).WithLogging()
+                                        PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
                                             .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                         new OrderAndLimits(order, prodLimits.ToArray(), false));
 
@@ -175,7 +175,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                 var paymentId = Guid.NewGuid();
 
                                 PosOperationExecutor.Do(
-                                    PosOperationFactory.Pay.WithGlobalRequestId(GlobalRequestId).WithLogging()
+                                    PosOperationFactory.Pay.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
                                         .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                     new PayArgs(new Guid(Param.Cheque.ChequeData.OrderGuid), paymentId, walletPayments,
                                         appliedDiscounts));
@@ -204,7 +204,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                                 .Sum(pi => pi.Amount);
 
                             var closeResult = PosOperationExecutor.Do(
-                                PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId).WithLogging()
+                                PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                 new CloseOrderArgs(order.Id, chequeSum));
 
@@ -219,7 +219,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                         catch (Exception)
                         {
                             repoOrderPositions.ChequeCheckAllPositions(Param.Cheque.ChequeData.OrderGuid,
-                                bCheckInFiscal: false);
+                                isChequeChecked: false);
                             throw;
                         }
                     }
@@ -227,7 +227,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     {
                         var chequeFooterResult = PosOperationExecutor
                             .Do(
-                                PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId).WithLogging()
+                                PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                 new ChequeFooterArgs(new Guid(Param.Cheque.ChequeData.OrderGuid)));
 
