@@ -1,6 +1,7 @@
 using System.IO;
 using Agents.Pos.Core.Metrics;
 using Agents.Pos.Velmerix.Bll.Workflows;
+using Agents.Pos.Velmerix.Rk.Bll;
 using Agents.Pos.Velmerix.Rk.Bll.Settings;
 using Agents.Pos.Velmerix.Rk.Daemon.EndPoint;
 using JetBrains.Annotations;
@@ -18,6 +19,9 @@ namespace Agents.Pos.Velmerix.Rk.Daemon
 
         [NotNull]
         public IFarCards Controller => dependencies.FarCardsController;
+
+        [NotNull]
+        public FarCardsFacade FarCardsFacade => dependencies.FarCardsFacade;
         
         /// <summary>
         /// Настройки r_keeper-агента из файла RkAppSettings.json в каталоге <paramref name="directory"/>.
