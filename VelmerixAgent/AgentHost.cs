@@ -6,7 +6,6 @@ namespace Agents.Pos.Velmerix.Agent
     using System.ServiceModel.Web;
     using Agents.Pos.Velmerix.App.AppBuilding;
     using Agents.Pos.Velmerix.App.Settings;
-    using Agents.Pos.Velmerix.Rk.Bll.Settings;
     using Agents.Pos.Velmerix.Rk.Daemon;
     using Agents.Pos.Velmerix.Rk.Daemon.EndPoint;
     using Agents.Valvatix.Module;
@@ -24,7 +23,6 @@ namespace Agents.Pos.Velmerix.Agent
     public sealed class AgentHost : IDisposable
     {
         public const string VelmerixSettingsFileName = "VelmerixAppSettings.json";
-        public const string RkSettingsFileName = "RkAppSettings.json";
 
         private readonly ILogger log = LogManager.GetCurrentClassLogger();
 
@@ -61,7 +59,7 @@ namespace Agents.Pos.Velmerix.Agent
         {
             var settingsPath = Path.Combine(directory, VelmerixSettingsFileName);
             var settings = JsonConvert.DeserializeObject<AppVelmerixSettings>(File.ReadAllText(settingsPath));
-            settings.Rk = JsonConvert.DeserializeObject<RkAppSettings>(File.ReadAllText(Path.Combine(directory, RkSettingsFileName)));
+            settings.Rk = RkAppDaemon.LoadSettings(directory);
 
             var builder = new AppVelmerixBuilder();
             velmerix = builder.Build(settings);

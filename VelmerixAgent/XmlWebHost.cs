@@ -3,6 +3,7 @@ namespace Agents.Pos.Velmerix.Agent
     using System;
     using System.IO;
     using System.Linq;
+    using System.Net;
     using System.ServiceModel;
     using System.ServiceModel.Channels;
     using System.ServiceModel.Description;
@@ -13,8 +14,9 @@ namespace Agents.Pos.Velmerix.Agent
 
     /// <summary>
     /// Hosts an [XmlSerializerFormat] WebInvoke contract (Xml, Bare) with WebServiceHost. Mono's WebHttpBehavior reads and writes
-    /// XML bodies with DataContractSerializer only; this behavior adds what .NET Framework does there: request and reply
-    /// formatters that use XmlSerializer for the operation's parameter and return types.
+    /// XML bodies with DataContractSerializer only, and can't write the fault of an operation that throws (the process ends);
+    /// this behavior adds what .NET Framework does there: request and reply formatters that use XmlSerializer for the
+    /// operation's parameter and return types, and an HTTP 500 answer with the error's message.
     /// </summary>
     public static class XmlWebHost
     {
@@ -36,6 +38,25 @@ namespace Agents.Pos.Velmerix.Agent
             protected override IDispatchMessageFormatter GetReplyDispatchFormatter(OperationDescription operation, ServiceEndpoint endpoint)
             {
                 return new XmlSerializerFormatter(operation);
+            }
+
+            protected override void AddServerErrorHandlers(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+            {
+                endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(new ErrorAnswer());
+            }
+        }
+
+        private class ErrorAnswer : IErrorHandler
+        {
+            public bool HandleError(Exception error)
+            {
+                return true;
+            }
+
+            public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+            {
+                fault = XmlMessage(new XmlSerializer(typeof(string)), error.Message);
+                fault.Properties[HttpResponseMessageProperty.Name] = new HttpResponseMessageProperty { StatusCode = HttpStatusCode.InternalServerError };
             }
         }
 
@@ -65,13 +86,18 @@ namespace Agents.Pos.Velmerix.Agent
 
             public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object value)
             {
-                var body = new MemoryStream();
-                result.Serialize(body, value);
-                body.Position = 0;
-                var reply = Message.CreateMessage(MessageVersion.None, null, XmlReader.Create(body));
-                reply.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Xml);
-                return reply;
+                return XmlMessage(result, value);
             }
+        }
+
+        private static Message XmlMessage(XmlSerializer serializer, object value)
+        {
+            var body = new MemoryStream();
+            serializer.Serialize(body, value);
+            body.Position = 0;
+            var message = Message.CreateMessage(MessageVersion.None, null, XmlReader.Create(body));
+            message.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Xml);
+            return message;
         }
     }
 }

@@ -51,13 +51,13 @@ namespace VelmerixAgent.Tests.Start
 
             File.WriteAllText(Path.Combine(directory, AgentHost.VelmerixSettingsFileName), velmerix.ToString());
 
-            var rk = JObject.Parse(File.ReadAllText(Path.Combine(BaseDirectory, AgentHost.RkSettingsFileName)));
+            var rk = JObject.Parse(File.ReadAllText(Path.Combine(BaseDirectory, "RkAppSettings.json")));
             foreach (var server in ((JObject)rk["RkeeperXmlInterface"]).Properties())
             {
                 server.Value["Port"] = rkeeperPort;
             }
 
-            File.WriteAllText(Path.Combine(directory, AgentHost.RkSettingsFileName), rk.ToString());
+            File.WriteAllText(Path.Combine(directory, "RkAppSettings.json"), rk.ToString());
             return directory;
         }
 

@@ -129,19 +129,19 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Model
         RefundComplete = 1055,
 
         /// <summary>
-        ///     Пречек напечатан (состояния от завершенного пречека и далее)
+        ///     Порог: пречек напечатан (PrechequeComplete и далее)
         /// </summary>
-        OrderingPrinted = PrechequeComplete,
+        OrderingPrinted = PrechequeComplete - 1,
 
         /// <summary>
-        ///     Пречек закрыт (состояния от завершенного пречека и далее)
+        ///     Порог: пречек закрыт (PrechequeComplete и далее)
         /// </summary>
-        PreChequeClosed = PrechequeComplete,
+        PreChequeClosed = PrechequeComplete - 1,
 
         /// <summary>
-        ///     Заказ оплачен (состояния от оплаты и далее)
+        ///     Порог: заказ оплачен (PayComplete и далее)
         /// </summary>
-        OrderingPays = PayComplete
+        OrderingPays = PayComplete - 1
 
 #endregion
     }

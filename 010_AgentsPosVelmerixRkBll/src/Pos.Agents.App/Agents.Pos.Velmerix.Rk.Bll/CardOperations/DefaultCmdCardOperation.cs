@@ -76,7 +76,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
             {
                 GetCardInfoExResp resp;
 
-                long index = (-this.Param.Card) % (this.Param.Restaurant * 1000000000);
+                long index = (-this.Param.Card) % (this.Param.Restaurant * 1000000000L);
                 CheckInInfo checkIn = this.repoCheckIns.GetByIndex(index);
                 if (checkIn != null)
                 {
