@@ -13,8 +13,6 @@ namespace Agents.Pos.Velmerix.Agent
     using Agents.Valvatix.Module.StartupSettings;
     using Newtonsoft.Json;
     using NLog;
-    using NLog.LayoutRenderers;
-    using NLogExtensions;
 
     /// <summary>
     /// The program's start: reads the settings beside the program, builds and starts the core (008), the r_keeper daemon (011),
@@ -38,9 +36,6 @@ namespace Agents.Pos.Velmerix.Agent
 
         public static AgentHost Start(string directory, string farCardsUri, string valvatixUri, string valvatixAuthUri)
         {
-            LayoutRenderer.Register<EventIdAndMessageLayout>("eventId-and-message");
-            LayoutRenderer.Register<EventIdOrMessageLayout>("eventId-or-message");
-
             var host = new AgentHost();
             try
             {

@@ -427,7 +427,8 @@ namespace StandIns
 
         /// <summary>
         /// The guest pays the order from the app with a wallet ("paymentCard": the bank card linked in the app; "bonus": the
-        /// bonus balance, within the bonus limit). Sum null pays what is due. The order gets the guest if it had none, and a
+        /// bonus balance, within the bonus limit). Sum null pays what is due; it is split among the legal entities of the order's
+        /// items (ByLegalEntities). The order gets the guest if it had none, and a
         /// payment notification (autoClose: the POS may close the order when it is fully paid). Returns the transaction id.
         /// </summary>
         public Guid PayFromApp(Guid orderId, string guestCredential, decimal? sum = null, string walletCode = "paymentCard", bool autoClose = false)
@@ -461,8 +462,7 @@ namespace StandIns
                     throw new InvalidOperationException("The guest can't pay " + amount + " by " + walletCode);
                 }
 
-                var payment = new Payment { TransactionId = Guid.NewGuid(), Source = "app", GuestId = guest.Id };
-                payment.Wallets.Add(new WalletSum { WalletCode = walletCode, Sum = amount });
+                var payment = new Payment { TransactionId = Guid.NewGuid(), Source = "app", GuestId = guest.Id, Wallets = ByLegalEntities(order, walletCode, amount) };
                 order.Payments.Add(payment);
                 Notify(order, 1, "Order paid from the app", guest, new JObject
                 {
@@ -473,6 +473,27 @@ namespace StandIns
                 });
                 return payment.TransactionId;
             }
+        }
+
+        /// <summary>
+        /// The sum split among the legal entities of the order's items (their legalEntityCode, as the POS sent it) in proportion
+        /// to the items' sums: each part floored to cents, the last taking the rest so the parts add up to the sum.
+        /// </summary>
+        private static List<WalletSum> ByLegalEntities(BackendOrder order, string walletCode, decimal amount)
+        {
+            var shares = order.Items.GroupBy(i => (Guid?)i["legalEntityCode"])
+                .Select(g => new { LegalEntityCode = g.Key, Sum = g.Sum(i => (decimal?)i["sumAfterDiscount"] ?? (decimal?)i["sum"] ?? 0m) })
+                .Where(s => s.Sum > 0m)
+                .ToList();
+            var total = shares.Sum(s => s.Sum);
+            if (total <= 0m)
+            {
+                return new List<WalletSum> { new WalletSum { WalletCode = walletCode, Sum = amount } };
+            }
+
+            var parts = shares.Select(s => new WalletSum { WalletCode = walletCode, LegalEntityCode = s.LegalEntityCode, Sum = FloorMoney(amount * s.Sum / total) }).ToList();
+            parts[parts.Count - 1].Sum = amount - parts.Take(parts.Count - 1).Sum(p => p.Sum);
+            return parts;
         }
 
         /// <summary>The app payment is cancelled (money or bonuses go back to the guest): a cancelling notification follows.</summary>

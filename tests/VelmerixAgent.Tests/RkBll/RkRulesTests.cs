@@ -135,6 +135,24 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
+        public void Notifications_MultiFr_AppPaymentBecomesPrepaysPerRegistrar_AndAutoCloses()
+        {
+            using (var env = new RkEnvironment(multiFr: true, tune: s => s.Plugin.NotificationInterval = TimeSpan.FromMilliseconds(300)))
+            {
+                env.Backend.RequestCheckin(Card1, "tableService");
+                env.CardInfo(-111111111111111118L, env.Cheque(5, Order1));
+                env.Transactions(env.Cheque(6, Order1));
+
+                env.Backend.PayFromApp(Guid.Parse(Order1), Card1, autoClose: true);
+
+                WaitFor(() => (string)env.RKeeper.FindOrder(Order1).Attribute("finished") == "true", "the order closed in r_keeper");
+                var payments = new PaymentInfoRepository(env.RkDb).GetByOrderGuid(Order1);
+                Assert.Equal(2, payments.Count);
+                Assert.Equal(ChequeStateEnum.PayComplete, env.Orders.GetByGuid(Order1).State);
+            }
+        }
+
+        [Fact]
         public void Notifications_OrderPaidAtTheCashDesk_OnlyMarksItPaid()
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.NotificationInterval = TimeSpan.FromMilliseconds(300)))
