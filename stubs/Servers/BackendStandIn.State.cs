@@ -496,24 +496,6 @@ namespace StandIns
             return parts;
         }
 
-        /// <summary>The app payment is cancelled (money or bonuses go back to the guest): a cancelling notification follows.</summary>
-        public void CancelAppPayment(Guid orderId, Guid transactionId)
-        {
-            lock (sync)
-            {
-                var order = orders[orderId];
-                var payment = order.Payments.Single(p => p.TransactionId == transactionId && p.Source == "app" && !p.Cancelled);
-                CancelPayment(payment);
-                var guest = guests.First(g => g.Id == payment.GuestId);
-                Notify(order, -1, "App payment cancelled", guest, new JObject
-                {
-                    ["payments"] = new JArray(payment.Wallets.Select(WalletJson)),
-                    ["isPaid"] = false,
-                    ["sumToPay"] = order.Due,
-                });
-            }
-        }
-
         /// <summary>An anonymous guest registers a closed cheque by the promocode printed on it: the guest gets the order and its bonuses.</summary>
         public decimal RegisterCheque(string promocode, string guestCredential)
         {

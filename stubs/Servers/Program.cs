@@ -1,5 +1,5 @@
 // Starts the stand-in servers on 127.0.0.1:
-//   mono StandIns.exe [--rkeeper PORT] [--backend PORT] [--valvatix PORT] [--data DIR]
+//   mono StandIns.exe [--rkeeper PORT] [--backend PORT] [--valvatix PORT] [--data DIR] [--valvatix-command NAME[=ARGS]]...
 // Each runs until the process is stopped (Ctrl+C).
 namespace StandIns
 {

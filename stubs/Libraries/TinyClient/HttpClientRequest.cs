@@ -36,9 +36,7 @@ namespace TinyClient
 
         public IReadOnlyList<KeyValuePair<string, string>> CustomHeaders => customHeaders;
 
-        public IReadOnlyList<KeyValuePair<string, string>> UriParams => uriParams;
-
-        public IReadOnlyList<IContentEncoder> ContentEncoders => contentEncoders;
+        internal IReadOnlyList<IContentEncoder> ContentEncoders => contentEncoders;
 
         /// <summary>The query with its uri params: what is appended to the client's host.</summary>
         public string QueryAbsolutePath

@@ -6,8 +6,6 @@ namespace TinyClient
     {
         public static readonly HttpMethod Get = new HttpMethod("GET");
         public static readonly HttpMethod Post = new HttpMethod("POST");
-        public static readonly HttpMethod Put = new HttpMethod("PUT");
-        public static readonly HttpMethod Delete = new HttpMethod("DELETE");
 
         public HttpMethod(string name)
         {
@@ -15,7 +13,5 @@ namespace TinyClient
         }
 
         public string Name { get; }
-
-        public override string ToString() => Name;
     }
 }

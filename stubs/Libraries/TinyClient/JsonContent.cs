@@ -27,7 +27,5 @@ namespace TinyClient
         public string ContentType => "application/json; charset=utf-8";
 
         public byte[] GetBytes(Uri hostUri) => Encoding.UTF8.GetBytes(Content ?? string.Empty);
-
-        public override string ToString() => Content;
     }
 }

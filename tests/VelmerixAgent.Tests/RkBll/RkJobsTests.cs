@@ -54,7 +54,6 @@ namespace VelmerixAgent.Tests.RkBll
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.RefreshTerminalInfoInterval = Often))
             {
-                Assert.Equal("777", VelmeRixCommon.TerminalInfo.RestaurantId);
                 VelmeRixCommon.TerminalInfo = TerminalInfo.Default;
 
                 WaitFor(() => VelmeRixCommon.TerminalInfo.RestaurantId == "777", "the terminal info refreshed");

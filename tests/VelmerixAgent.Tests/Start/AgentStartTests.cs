@@ -29,11 +29,16 @@ namespace VelmerixAgent.Tests.Start
                     var card = Post(farCards + "/findEMail", "<FindEMailParam><EMail>+79031112233</EMail></FindEMailParam>")
                         .Element("EMailInfo").Element("CardNumber").Value;
 
-                    var info = Post(farCards + "/getCardInfoEx",
-                        $"<GetCardInfoExParam><Cheque chmode='0' stationcode='1' restaurantcode='199'/><Card>{card}</Card><Restaurant>199</Restaurant><UnitNo>1</UnitNo></GetCardInfoExParam>");
+                    var info = Post(farCards + "/getCardInfoEx", Example("getCardInfoEx.xml").Replace("CARD", card));
 
                     Assert.Equal("0", info.Element("Result").Value);
                     Assert.EndsWith("/3f0a6c1e-0002-4c6b-9a57-000000000002", info.Element("CouponList").Element("open_web").Attribute("url").Value);
+
+                    var bill = Post(farCards + "/transactionsEx", Example("transactionsEx-bill.xml"));
+                    Assert.Contains(bill.Descendants("DOCUMENTDATA").Elements(), line => line.Value.StartsWith("Промокод: 1234#"));
+
+                    var fault = Assert.Throws<WebException>(() => Post(farCards + "/rknkhttp/pdsgetmaxprotocol.xml", "<RKRPCREQ/>"));
+                    Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)fault.Response).StatusCode);
                 }
             }
         }
@@ -60,6 +65,8 @@ namespace VelmerixAgent.Tests.Start
             File.WriteAllText(Path.Combine(directory, "RkAppSettings.json"), rk.ToString());
             return directory;
         }
+
+        private static string Example(string name) => File.ReadAllText(Path.Combine(BaseDirectory, "examples", name));
 
         private static int FreePort()
         {
