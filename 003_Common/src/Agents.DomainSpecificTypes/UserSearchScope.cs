@@ -13,7 +13,6 @@ namespace Agents.DomainSpecificTypes
         MagnetCard = 8,
         Id = 16,
         ByUserName = 32,
-        PaymentSystems = 64,
         Viewed = 128,
         Binded = 256,
         ByFirstMatch = 512,
@@ -21,5 +20,6 @@ namespace Agents.DomainSpecificTypes
         AndCard = Card,
         AndMagCode = MagnetCard,
         All = Phone | Card | TrackNumber | MagnetCard | Id | ByUserName,
+        PaymentSystems = All,
     }
 }

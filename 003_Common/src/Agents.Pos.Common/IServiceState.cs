@@ -5,8 +5,6 @@ namespace Agents.Pos.Common
     /// <summary>Availability of a remote service, as the HTTP client sees it.</summary>
     public interface IServiceState
     {
-        string ServiceName { get; }
-
         bool ServiceIsAvailable { get; }
 
         event Action<IServiceState, Exception> ServiceBecomeOffline;

@@ -2,15 +2,13 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using Agents.Pos.Velmerix.Rk.Bll.Model;
-using Agents.Pos.Velmerix.Rk.Daemon.EndPoint;
 using Agents.Pos.Velmerix.Rk.Dto.EndPoint;
-using Agents.Pos.Velmerix.Rk.Dto.RkNkHttp;
 using Xunit;
 using static VelmerixAgent.Tests.RkBll.RkEnvironment;
 
 namespace VelmerixAgent.Tests.RkBll
 {
-    /// <summary>J1-J10: r_keeper's FarCards requests through FarCardsController as RkAppDaemon wires it.</summary>
+    /// <summary>J1-J9 (J10 is in the start's test): r_keeper's FarCards requests through FarCardsController as RkAppDaemon wires it.</summary>
     [Collection("RkDaemon")]
     public class FarCardsJobsTests
     {
@@ -181,14 +179,6 @@ namespace VelmerixAgent.Tests.RkBll
 
                 Assert.Equal(0, env.FarCards.GetDiscountInfoLevelL(Read<GetDiscountLevelInfoLParam>(new XElement("GetDiscLevelInfoLParam"))).Result);
             }
-        }
-
-        [Fact]
-        public void J10_RkNkHttp_AnswersNotSupported()
-        {
-            IRkNkHttp endpoint = new RkNkHttpController(null);
-            Assert.Throws<NotSupportedException>(() => endpoint.pdsGetMaxProtocol(new RkRpcRequest()));
-            Assert.Throws<NotSupportedException>(() => endpoint.pdsAnyOperation(new RkRpcRequest()));
         }
     }
 }

@@ -48,7 +48,8 @@ namespace VelmerixAgent.Tests.Velmerix
                 Assert.Throws<ServiceUnavailableException>(() => core.Do(w.Checkin, CheckinArgs.BySearch("5550001", UserSearchScope.Card, NewOrder(("101", 100m)), NoLimits)));
                 Assert.Throws<ServiceUnavailableException>(() => core.Do(w.Checkin, CheckinArgs.ByToken("QR0000000001", NewOrder(("101", 100m)), NoLimits)));
 
-                var checkin = core.Do(w.Checkin, CheckinArgs.BySearch("1000001", UserSearchScope.Card, order, NoLimits));
+                // r_keeper's check-in searches by PaymentSystems; offline it must reach a local search
+                var checkin = core.Do(w.Checkin, CheckinArgs.BySearch("1000001", UserSearchScope.PaymentSystems, order, NoLimits));
                 Assert.Equal(("Иван Петров", 300m), (checkin.UserData.FullName, checkin.PaymentLimits.Single().MaxSum));
                 var card = new[] { new WalletPayment { WalletCode = "paymentCard", Sum = 10m } };
                 Assert.Throws<BusinessException>(() => core.Do(w.Pay, new PayArgs(order.Id, Guid.NewGuid(), card, null)));

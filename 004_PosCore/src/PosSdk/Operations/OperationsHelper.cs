@@ -11,7 +11,7 @@ namespace Agents.Pos.Core.Operations
         }
 
         public static IPosOperation<TReq, TResp> WithLogging<TReq, TResp>(
-            this IPosOperation<TReq, TResp> operation, bool writeIO)
+            this IPosOperation<TReq, TResp> operation, bool writeIO = false)
         {
             return new OperationLogDecorator<TReq, TResp>(operation, writeIO);
         }

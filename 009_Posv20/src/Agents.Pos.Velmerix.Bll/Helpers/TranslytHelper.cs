@@ -59,6 +59,12 @@ namespace Agents.Pos.Velmerix.Bll.Helpers
             var lines = new List<string>();
             foreach (var line in text.Replace("\r\n", "\n").Split('\n'))
             {
+                if (line.Length <= width)
+                {
+                    lines.Add(line);
+                    continue;
+                }
+
                 var current = new StringBuilder();
                 foreach (var word in line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {

@@ -68,7 +68,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 var rk7Order = rk7OrderDataProvider.GetFilteredDataAsync(Param.Cheque.ChequeData.OrderGuid).Result;
                 
                 PosOperationExecutor.Do(PosOperationFactory.Reset.WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging(false)
+                    .WithLogging()
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     
@@ -83,7 +83,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 var productLimits = productLimitsFactory.GetProductLimits(cheque.ChequeData.Lines);
 
                 var result = PosOperationExecutor.Do(PosOperationFactory.Checkin.WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging(false)
+                    .WithLogging()
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     CheckinArgs.BySearch(customerData.Credential, DomainSpecificTypes.UserSearchScope.PaymentSystems, posOrder, productLimits.ToArray()));

@@ -71,7 +71,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 {
                     customerResult = PosOperationExecutor.Do(PosOperationFactory.UpdateOrderWithMagicCodes
                             .WithGlobalRequestId(GlobalRequestId)
-                            .WithLogging(false)
+                            .WithLogging()
                             .WithMetrics(PosMetricSender)
                             .WithTerminalInfo(Param?.Cheque?.StationCode),
                         new UpdateOrderWithMagicCodesArgs(posOrder, productLimits.ToArray(),
@@ -81,7 +81,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.CardOperations
                 {
                     customerResult = PosOperationExecutor.Do(PosOperationFactory.CheckinWithMagicCodes
                             .WithGlobalRequestId(GlobalRequestId)
-                            .WithLogging(false)
+                            .WithLogging()
                             .WithMetrics(PosMetricSender)
                             .WithTerminalInfo(Param?.Cheque?.StationCode),
                         CheckinWithMagicCodesArgs.BySearch(customerData.Credential,

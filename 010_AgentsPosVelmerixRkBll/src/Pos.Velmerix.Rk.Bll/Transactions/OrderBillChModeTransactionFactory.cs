@@ -46,7 +46,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
             IConfiguration configuration,
             ProductLimitsFactory productLimitsFactory,
             OrderConverter orderConverter,
-            OrderLinesConverter orderLinesConverter)
+            OrderLinesConverter orderLinesConveter)
         {
             this.posOperationFactory = posOperationFactory;
             this.posOperationExecutor = posOperationExecutor;
@@ -59,7 +59,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
             this.configuration = configuration;
             this.productLimitsFactory = productLimitsFactory;
             this.orderConverter = orderConverter;
-            this.orderLinesConverter = orderLinesConverter;
+            this.orderLinesConverter = orderLinesConveter;
         }
 
         public ITransaction GetInstance(TransactionsExParam param)

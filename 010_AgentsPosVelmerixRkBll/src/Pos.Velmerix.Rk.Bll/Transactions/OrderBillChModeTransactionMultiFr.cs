@@ -148,7 +148,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     .Do<OrderAndLimits, CheckinResult>(PosOperationFactory
                         .UpdateOrder
                         .WithGlobalRequestId(GlobalRequestId)
-                        .WithLogging(false)
+                        .WithLogging()
                         .WithMetrics(PosMetricSender)
                         .WithTerminalInfo(Param?.Cheque?.StationCode),
                         new OrderAndLimits(posOrder, limits.ToArray()));
@@ -157,7 +157,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     .Do<OrderAndLimits, CheckinResult>(PosOperationFactory
                         .Precheque
                         .WithGlobalRequestId(GlobalRequestId)
-                        .WithLogging(false)
+                        .WithLogging()
                         .WithMetrics(PosMetricSender)
                         .WithTerminalInfo(Param?.Cheque?.StationCode),
                         new OrderAndLimits(posOrder, limits.ToArray()));

@@ -79,7 +79,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 .Do<OrderAndLimits, CheckinResult>(PosOperationFactory
                     .UpdateOrder
                     .WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging(false)
+                    .WithLogging()
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     new OrderAndLimits(posOrder, posLimits.ToArray()));
@@ -88,7 +88,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 .Do<OrderAndLimits, CheckinResult>(PosOperationFactory
                     .Precheque
                     .WithGlobalRequestId(GlobalRequestId)
-                    .WithLogging(false)
+                    .WithLogging()
                     .WithMetrics(PosMetricSender)
                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                     new OrderAndLimits(posOrder, posLimits.ToArray()));

@@ -7,11 +7,3 @@ namespace Agents.Pos.ApiV2.ApiClient.Batching
         PosApiRequest GetRequest(int batchIndex);
     }
 }
-
-namespace Agents.Pos.ApiV2.ApiClient.Batching
-{
-    /// <summary>A subrequest whose answer is deserialized as TAnswer.</summary>
-    public interface ISubRequest<TAnswer> : ISubRequest
-    {
-    }
-}

@@ -77,7 +77,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 configuration: configuration,
                 productLimitsFactory: productLimitsFactory,
                 orderConverter: orderConverter,
-                orderLinesConverter: orderLinesConverter);
+                orderLinesConveter: orderLinesConverter);
 
             this.saleTransactionFactory = new SaleChModeTransactionFactory(
                 posOperationFactory: this.posOperationFactory,

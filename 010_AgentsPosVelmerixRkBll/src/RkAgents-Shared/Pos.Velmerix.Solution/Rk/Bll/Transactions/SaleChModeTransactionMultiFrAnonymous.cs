@@ -176,7 +176,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             var appliedLimits = new List<ProductLimit>();
 
                             var checkinResult = PosOperationExecutor.Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId)
-                                                                                                       .WithLogging(false)
+                                                                                                       .WithLogging()
                                                                                                        .WithMetrics(PosMetricSender)
                                                                                                        .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                                         new OrderAndLimits(order2Pay, appliedLimits.ToArray()));
@@ -192,7 +192,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             {
                                 // ... передать позиции в IBM POS по вызову: Precheque
                                 PosOperationExecutor.Do(PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId)
-                                                                                     .WithLogging(false)
+                                                                                     .WithLogging()
                                                                                      .WithMetrics(PosMetricSender)
                                                                                      .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new OrderAndLimits(order2Pay, appliedLimits.ToArray()));
@@ -224,7 +224,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                                    .Sum(pi => pi.Amount);
                             // Проводим закрытие заказа в IBM POS
                             var closeResult = PosOperationExecutor.Do(PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId)
-                                                                                                    .WithLogging(false)
+                                                                                                    .WithLogging()
                                                                                                     .WithMetrics(PosMetricSender)
                                                                                                     .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new CloseOrderArgs(order2Pay.Id, totalSum));
@@ -251,7 +251,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     else
                     {
                         var chequeFooterResult = PosOperationExecutor.Do(PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId)
-                                                                                        .WithLogging(false)
+                                                                                        .WithLogging()
                                                                                         .WithMetrics(PosMetricSender)
                                                                                         .WithTerminalInfo(Param?.Cheque?.StationCode),
                                                         new ChequeFooterArgs(new Guid(Param.Cheque.ChequeData.OrderGuid)));

@@ -148,7 +148,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
 
                             var prodLimits = new List<ProductLimit>();
                             var appliedDiscounts = PosOperationExecutor
-                                .Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
+                                .Do(PosOperationFactory.UpdateOrder.WithGlobalRequestId(GlobalRequestId).WithLogging()
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                     new OrderAndLimits(order, prodLimits.ToArray(), false))
                                 .ToAppliedDiscounts();
@@ -159,7 +159,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                             {
                                 PosOperationExecutor
                                     .Do(
-                                        PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
+                                        PosOperationFactory.Precheque.WithGlobalRequestId(GlobalRequestId).WithLogging()
                                             .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                         new OrderAndLimits(order, prodLimits.ToArray(), false));
 
@@ -175,7 +175,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                 var paymentId = Guid.NewGuid();
 
                                 PosOperationExecutor.Do(
-                                    PosOperationFactory.Pay.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
+                                    PosOperationFactory.Pay.WithGlobalRequestId(GlobalRequestId).WithLogging()
                                         .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                     new PayArgs(new Guid(Param.Cheque.ChequeData.OrderGuid), paymentId, walletPayments,
                                         appliedDiscounts));
@@ -204,7 +204,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                                 .Sum(pi => pi.Amount);
 
                             var closeResult = PosOperationExecutor.Do(
-                                PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
+                                PosOperationFactory.CloseOrder.WithGlobalRequestId(GlobalRequestId).WithLogging()
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                 new CloseOrderArgs(order.Id, chequeSum));
 
@@ -227,7 +227,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     {
                         var chequeFooterResult = PosOperationExecutor
                             .Do(
-                                PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId).WithLogging(false)
+                                PosOperationFactory.ChequeFooter.WithGlobalRequestId(GlobalRequestId).WithLogging()
                                     .WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),
                                 new ChequeFooterArgs(new Guid(Param.Cheque.ChequeData.OrderGuid)));
 
