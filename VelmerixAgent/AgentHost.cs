@@ -52,8 +52,8 @@ namespace Agents.Pos.Velmerix.Agent
 
         private void StartAll(string directory, string farCardsUri, string valvatixUri, string valvatixAuthUri)
         {
-            var settingsPath = Path.Combine(directory, VelmerixSettingsFileName);
-            var settings = JsonConvert.DeserializeObject<AppVelmerixSettings>(File.ReadAllText(settingsPath));
+            var settingsJson = File.ReadAllText(Path.Combine(directory, VelmerixSettingsFileName));
+            var settings = JsonConvert.DeserializeObject<AppVelmerixSettings>(settingsJson);
             settings.Rk = RkAppDaemon.LoadSettings(directory);
 
             var builder = new AppVelmerixBuilder();
@@ -69,8 +69,8 @@ namespace Agents.Pos.Velmerix.Agent
             valvatix = ValvatixAgentDaemonBuilder.WithCredentials(builder.CredentialsLocator.GetOrThrow())
                 .WithValvatixHost(valvatixUri)
                 .WithAuthHost(valvatixAuthUri)
-                .TryAddLogSource(Path.Combine(directory, "logs"), "Logs", "Agent logs")
-                .WithChangeConfig(new VelmerixJsonSettings(File.ReadAllText(settingsPath)))
+                .TryAddLogSource(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs"), "Logs", "Agent logs (NLog.config)")
+                .WithChangeConfig(new VelmerixJsonSettings(settingsJson))
                 .Start();
         }
 
