@@ -28,7 +28,7 @@ namespace VelmerixAgent.Tests.Valvatix
             File.WriteAllBytes(Path.Combine(root, "Logs", "agent.log"), Enumerable.Range(0, 2500).Select(i => (byte)(i % 251)).ToArray());
             File.WriteAllText(Path.Combine(root, "Logs", "notes.txt"), "not a log");
             server = (ValvatixStandIn)new ValvatixStandIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")).Start(0);
-            agent = ValvatixAgentDaemonBuilder.WithCredentials(DefaultPosCredentials.CreateFromRawPassword("velmerix-test", "1234"))
+            agent = ValvatixAgentDaemonBuilder.WithCredentials(DefaultPosCredentials.CreateFromRawPassword("1234", "4321"))
                 .WithAuthHost(server.BaseUri)
                 .WithValvatixHost(server.BaseUri)
                 .SethBaseCheckInterval(TimeSpan.FromMilliseconds(200))
