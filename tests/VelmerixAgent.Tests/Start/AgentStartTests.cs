@@ -15,12 +15,13 @@ namespace VelmerixAgent.Tests.Start
         private static readonly string BaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
         [Fact]
-        public void StartedAgentAnswersFarCardsRequestsWithTheGuestsData()
+        public void StartedAgentAnswersFarCardsRequests_AndReportsToValvatix()
         {
             var data = Path.Combine(BaseDirectory, "Data");
+            var valvatix = new ValvatixStandIn(data);
             using (var rkeeper = new RKeeperStandIn(data).Start(0))
             using (var backend = new BackendStandIn(data).Start(0))
-            using (var valvatix = new ValvatixStandIn(data).Start(0))
+            using (valvatix.Start(0))
             {
                 var directory = WriteSettings(rkeeper.Port, backend.BaseUri);
                 var farCards = $"http://127.0.0.1:{FreePort()}/farcards";
@@ -36,6 +37,8 @@ namespace VelmerixAgent.Tests.Start
 
                     var bill = Post(farCards + "/transactionsEx", Example("transactionsEx-bill.xml"));
                     Assert.Contains(bill.Descendants("DOCUMENTDATA").Elements(), line => line.Value.StartsWith("Промокод: 1234#"));
+
+                    Assert.True(valvatix.WaitFor(() => valvatix.ClientInfos.Length > 0, TimeSpan.FromSeconds(20)), "the Valvatix module reported its info");
 
                     var fault = Assert.Throws<WebException>(() => Post(farCards + "/rknkhttp/pdsgetmaxprotocol.xml", "<RKRPCREQ/>"));
                     Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)fault.Response).StatusCode);
