@@ -208,7 +208,7 @@ namespace StandIns
                     case "magnetcard": case "andmagcode": scope |= (int)Scope.MagnetCard; break;
                     case "id": scope |= (int)Scope.Id; break;
                     case "byusername": scope |= (int)Scope.ByUserName; break;
-                    case "paymentsystems": scope |= (int)Scope.PaymentSystems; break;
+                    case "paymentsystems": scope |= 63 | (int)Scope.PaymentSystems; break; // as the agent's enum: All, and the app tokens
                     case "all": scope |= 63; break;
                     case "none": case "viewed": case "binded": case "byfirstmatch": break;
                     default: throw new ArgumentException("Unknown search scope '" + name + "'");
@@ -451,7 +451,7 @@ namespace StandIns
             var guest = GuestOf(order);
             return new JArray(
                 new JObject { ["walletCode"] = "bonus", ["minSum"] = 0m, ["maxSum"] = BonusLimit(order, guest) },
-                new JObject { ["walletCode"] = "paymentCard", ["minSum"] = 0m, ["maxSum"] = guest?.HasPaymentCard == true && !order.Closed ? order.Due : 0m });
+                new JObject { ["walletCode"] = "paymentCard", ["minSum"] = 0m, ["maxSum"] = guest?.HasPaymentCard == true && !order.Closed ? Due(order) : 0m });
         }
 
         private static JObject WalletJson(WalletSum wallet) => new JObject
@@ -482,6 +482,18 @@ namespace StandIns
             }
 
             var wallets = ReadWallets(body);
+            foreach (var fromApp in order.Payments.Where(p => p.Source == "app" && !p.Cancelled && !p.Confirmed))
+            {
+                // the POS reporting the sum the guest paid from the app, in the same wallet, confirms that payment: not a second one
+                var walletCode = fromApp.Wallets[0].WalletCode;
+                var paid = fromApp.Wallets.Sum(w => w.Sum);
+                if (wallets.Where(w => w.WalletCode == walletCode).Sum(w => w.Sum) >= paid)
+                {
+                    fromApp.Confirmed = true;
+                    wallets.Add(new WalletSum { WalletCode = walletCode, Sum = -paid });
+                }
+            }
+
             var guest = GuestOf(order);
             var bonus = wallets.Where(w => w.WalletCode == "bonus").Sum(w => w.Sum);
             var card = wallets.Where(w => w.WalletCode == "paymentCard").Sum(w => w.Sum);
@@ -501,7 +513,7 @@ namespace StandIns
                 throw Refused("Bonus payment over the limit", "At most " + BonusLimit(order, guest).ToString(CultureInfo.InvariantCulture) + " may be paid by bonuses");
             }
 
-            if (card > 0m && (!guest.HasPaymentCard || card > order.Due))
+            if (card > 0m && (!guest.HasPaymentCard || card > Due(order)))
             {
                 throw Refused("Payment card refused", "The guest has no payment card or the sum is over what is due");
             }

@@ -97,6 +97,7 @@ namespace StandIns
             public Guid? GuestId;
             public List<WalletSum> Wallets = new List<WalletSum>();
             public bool Cancelled;
+            public bool Confirmed; // an app payment the POS has reported
         }
 
         private sealed class Refund
@@ -134,8 +135,6 @@ namespace StandIns
             public IEnumerable<WalletSum> ActivePayments(string walletCode = null) =>
                 Payments.Where(p => !p.Cancelled).SelectMany(p => p.Wallets)
                     .Where(w => walletCode == null || string.Equals(w.WalletCode, walletCode, StringComparison.OrdinalIgnoreCase));
-
-            public decimal Due => Math.Max(0m, SumAfterDiscount - ActivePayments().Sum(w => w.Sum));
         }
 
         private sealed class CheckinRequestState
@@ -351,6 +350,18 @@ namespace StandIns
             return Math.Max(0m, FloorMoney(Math.Min(limitLeft, guest.Bonus)));
         }
 
+        /// <summary>
+        /// What the guest still owes: the order's sum less its loyalty discounts (those the agent posted by order/appliedDiscounts,
+        /// or before that the ones the rule applies) and the active payments.
+        /// </summary>
+        private decimal Due(BackendOrder order)
+        {
+            var discounts = order.AppliedDiscounts.Count > 0
+                ? order.AppliedDiscounts.Sum(d => (decimal?)d["sum"] ?? 0m)
+                : ProgramResults(order).SelectMany(p => p["operations"]).Sum(o => (decimal)o["discountSum"]);
+            return Math.Max(0m, order.SumAfterDiscount - discounts - order.ActivePayments().Sum(w => w.Sum));
+        }
+
         /// <summary>Bonuses accrued on close: bonusAccrualShare of the sum for bonuses (or of the order paid otherwise than by bonuses).</summary>
         private decimal ExpectedAccrual(BackendOrder order)
         {
@@ -447,7 +458,7 @@ namespace StandIns
                 }
 
                 order.GuestId = guest.Id;
-                var amount = Money(sum ?? order.Due);
+                var amount = Money(sum ?? Due(order));
                 if (walletCode == "bonus")
                 {
                     if (amount > BonusLimit(order, guest))
@@ -457,7 +468,7 @@ namespace StandIns
 
                     ChangeBonus(guest, -amount);
                 }
-                else if (walletCode != "paymentCard" || !guest.HasPaymentCard || amount > order.Due)
+                else if (walletCode != "paymentCard" || !guest.HasPaymentCard || amount > Due(order))
                 {
                     throw new InvalidOperationException("The guest can't pay " + amount + " by " + walletCode);
                 }
@@ -467,8 +478,8 @@ namespace StandIns
                 Notify(order, 1, "Order paid from the app", guest, new JObject
                 {
                     ["payments"] = new JArray(payment.Wallets.Select(WalletJson)),
-                    ["isPaid"] = order.Due == 0m,
-                    ["sumToPay"] = order.Due,
+                    ["isPaid"] = Due(order) == 0m,
+                    ["sumToPay"] = Due(order),
                     ["autoClose"] = autoClose,
                 });
                 return payment.TransactionId;
@@ -546,7 +557,7 @@ namespace StandIns
                     ["sumForBonuses"] = order.SumForBonuses,
                     ["closeTime"] = order.CloseTime,
                     ["prechequeTime"] = order.PrechequeTime,
-                    ["due"] = order.Due,
+                    ["due"] = Due(order),
                     ["payments"] = new JArray(order.Payments.Select(p => new JObject
                     {
                         ["transactionId"] = p.TransactionId,

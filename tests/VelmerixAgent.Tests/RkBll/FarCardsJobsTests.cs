@@ -31,7 +31,7 @@ namespace VelmerixAgent.Tests.RkBll
         {
             using (var env = new RkEnvironment())
             {
-                var resp = env.CardInfo(env.FindCard(Card1), env.Cheque(5, Order2));
+                var resp = env.CardInfo(env.FindCard(Phone), env.Cheque(5, Order2));
 
                 Assert.Equal(0, resp.Result);
                 Assert.Equal(3, resp.OutKind);
@@ -47,16 +47,21 @@ namespace VelmerixAgent.Tests.RkBll
         {
             using (var env = new RkEnvironment())
             {
+                for (var lookup = 0; lookup < 2; lookup++)
+                {
+                    env.CardInfo(env.FindCard(Phone), env.Cheque(0)); // each lookup stores the guest's hash on a row of its own
+                }
+
                 env.Backend.RequestCheckin(Phone, "tableService");
                 env.Backend.RequestCheckin("+79031112233", "tableService");
 
                 var list = env.CardInfo(-111111111111111118L, env.Cheque(5, Order1));
                 var idents = list.CouponList.IdentGroups.Single().Items;
                 Assert.Equal(2, idents.Count);
-                var anna = idents.Single(i => i.PrintName.StartsWith("Анна"));
+                var ivan = idents.Single(i => i.PrintName.StartsWith("Иван"));
 
-                var picked = env.CardInfo(long.Parse(anna.Code), env.Cheque(5, Order1));
-                Assert.Equal("Анна Смирнова", picked.CardInfo.CardHolder);
+                var picked = env.CardInfo(long.Parse(ivan.Code), env.Cheque(5, Order1));
+                Assert.Equal("Иван Петров", picked.CardInfo.CardHolder);
 
                 var updated = env.CardInfo(-111111111111111119L, env.Cheque(5, Order1));
                 Assert.Equal(3, updated.OutKind);

@@ -19,20 +19,27 @@ namespace VelmerixAgent.Tests.RkBll
             order.Elements("Session").Elements("Prepay").SingleOrDefault(p => Guid.Parse((string)p.Attribute("guid")) == currency && (string)p.Attribute("deleted") != "true");
 
         [Fact]
-        public void J11_Notifications_AppPaymentBecomesPrepay_AndAutoClosesOrder()
+        public void J11_Notifications_AppPaymentBecomesPrepay_AndAutoClosesOrder_ThenTheSaleClosesIt()
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.NotificationInterval = Often))
             {
-                env.CardInfo(env.FindCard(Card1), env.Cheque(5, Order1));
-                env.Transactions(env.Cheque(6, Order1));
-                var due = (decimal)env.Backend.OrderState(Guid.Parse(Order1))["due"];
+                env.CardInfo(env.FindCard(Card1), env.Cheque(5, Order2));
+                env.Transactions(env.Cheque(6, Order2));
+                var due = (decimal)env.Backend.OrderState(Guid.Parse(Order2))["due"];
+                Assert.Equal(950m - 75m, due); // the actions' discounts (cappuccino, dessert) are not due
 
-                env.Backend.PayFromApp(Guid.Parse(Order1), Card1, autoClose: true);
+                env.Backend.PayFromApp(Guid.Parse(Order2), Card1, autoClose: true);
 
-                WaitFor(() => (string)env.RKeeper.FindOrder(Order1).Attribute("finished") == "true", "the order closed in r_keeper");
-                var prepay = Prepay(env.RKeeper.FindOrder(Order1), env.Settings.TsMode.PaymentCardCurrency.Guid);
+                WaitFor(() => (string)env.RKeeper.FindOrder(Order2).Attribute("finished") == "true", "the order closed in r_keeper");
+                var prepay = Prepay(env.RKeeper.FindOrder(Order2), env.Settings.TsMode.PaymentCardCurrency.Guid);
                 Assert.Equal(due * 100m, (int)prepay.Attribute("amount"));
-                Assert.Equal(ChequeStateEnum.PayComplete, env.Orders.GetByGuid(Order1).State);
+                Assert.Equal(ChequeStateEnum.PayComplete, env.Orders.GetByGuid(Order2).State);
+
+                // r_keeper's closing transaction lists the prepay: it confirms the app payment
+                var sale = env.Transactions(env.Cheque(1, Order2, o => Payment(env.Settings.TsMode.PaymentCardCurrency.Guid, due)));
+                Assert.Equal(0, sale.Result);
+                Assert.Equal("Гость: Иван Петров", sale.TRResponse.PrintDocument.DocumentData.Text00);
+                Assert.True((bool)env.Backend.OrderState(Guid.Parse(Order2))["closed"]);
             }
         }
 

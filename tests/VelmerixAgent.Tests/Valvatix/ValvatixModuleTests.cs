@@ -20,7 +20,7 @@ namespace VelmerixAgent.Tests.Valvatix
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
         private readonly string root = Path.Combine(Path.GetTempPath(), "valvatix-" + Guid.NewGuid().ToString("N"));
         private readonly ValvatixStandIn server;
-        private readonly AgentDaemon agent;
+        private AgentDaemon agent;
 
         public ValvatixModuleTests()
         {
@@ -28,7 +28,13 @@ namespace VelmerixAgent.Tests.Valvatix
             File.WriteAllBytes(Path.Combine(root, "Logs", "agent.log"), Enumerable.Range(0, 2500).Select(i => (byte)(i % 251)).ToArray());
             File.WriteAllText(Path.Combine(root, "Logs", "notes.txt"), "not a log");
             server = (ValvatixStandIn)new ValvatixStandIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")).Start(0);
-            agent = ValvatixAgentDaemonBuilder.WithCredentials(DefaultPosCredentials.CreateFromRawPassword("1234", "4321"))
+            agent = Start();
+        }
+
+        private AgentDaemon Start()
+        {
+            return ValvatixAgentDaemonBuilder.WithCredentials(DefaultPosCredentials.CreateFromRawPassword("1234", "4321"))
+                .WithTempDirectory(Path.Combine(root, "Temp"))
                 .WithAuthHost(server.BaseUri)
                 .WithValvatixHost(server.BaseUri)
                 .SethBaseCheckInterval(TimeSpan.FromMilliseconds(200))
@@ -129,6 +135,12 @@ namespace VelmerixAgent.Tests.Valvatix
             Assert.Equal("canceled", server.LastState(second));
 
             Run("GetInfo");
+
+            // the canceled uploads leave their copies in the temp folder: the next start clears it
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(root, "Temp")));
+            agent.Dispose();
+            agent = Start();
+            Assert.Empty(Directory.GetFiles(Path.Combine(root, "Temp")));
         }
 
         [Fact]

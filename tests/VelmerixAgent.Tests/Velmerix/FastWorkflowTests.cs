@@ -42,7 +42,7 @@ namespace VelmerixAgent.Tests.Velmerix
         public void J19_Fast_AppPaymentNotification_RegistersTheCheckin_OfflineFooterFallsBack()
         {
             var w = core.Core.Workflow;
-            var order = NewOrder(("202", 300m));
+            var order = NewOrder(("201", 300m));
             core.Do(w.UpdateOrder, new OrderAndLimits(order, NoLimits));
             WaitFor(() => Backend.OrderState(order.Id) != null);
             Assert.Empty(core.Do(w.GetNotifications, new[] { order.Id }));
