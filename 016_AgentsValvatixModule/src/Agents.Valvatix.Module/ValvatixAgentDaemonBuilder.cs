@@ -235,6 +235,7 @@ namespace Agents.Valvatix.Module
             logger.Info("Clearing up the temp folder", true);
             
             DirrectoryTempFolder result = new DirrectoryTempFolder(absolutePath);
+            ValvatixHelper.ClearTempDirrectory(result);
             return result;
         }
 

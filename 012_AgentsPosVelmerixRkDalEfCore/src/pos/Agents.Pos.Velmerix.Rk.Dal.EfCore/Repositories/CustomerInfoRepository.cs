@@ -53,7 +53,7 @@ namespace Agents.Pos.Velmerix.Rk.Dal.Repositories
         {
             using (var dataContext = dataContextFactory.Create("GetByHash"))
             {
-                return dataContext.Customers.SingleOrDefault(ci => ci.Hash == hash);
+                return dataContext.Customers.Where(ci => ci.Hash == hash).OrderByDescending(ci => ci.RecordDate).FirstOrDefault();
             }
         }
 
