@@ -732,7 +732,7 @@ namespace StandIns
                 ["{Accrued}"] = Format(order.Closed ? order.Accrued - order.Refunds.Sum(r => r.ReversedAccrual) : ExpectedAccrual(order)),
                 ["{PaidByBonus}"] = Format(order.ActivePayments("bonus").Sum(w => w.Sum)),
                 ["{BonusLimit}"] = Format(BonusLimit(order, guest)),
-                ["{Discount}"] = Format(ProgramResults(order).SelectMany(p => p["operations"]).Sum(o => (decimal)o["discountSum"])),
+                ["{Discount}"] = Format(RuleDiscount(order)),
                 ["{PromoCode}"] = order.Promocode ?? string.Empty,
                 ["{Organization}"] = organizationName,
             };

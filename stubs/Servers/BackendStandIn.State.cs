@@ -350,6 +350,9 @@ namespace StandIns
             return Math.Max(0m, FloorMoney(Math.Min(limitLeft, guest.Bonus)));
         }
 
+        /// <summary>The sum of the discounts the marketing actions give the order.</summary>
+        private decimal RuleDiscount(BackendOrder order) => ProgramResults(order).SelectMany(p => p["operations"]).Sum(o => (decimal)o["discountSum"]);
+
         /// <summary>
         /// What the guest still owes: the order's sum less its loyalty discounts (those the agent posted by order/appliedDiscounts,
         /// or before that the ones the rule applies) and the active payments.
@@ -358,7 +361,7 @@ namespace StandIns
         {
             var discounts = order.AppliedDiscounts.Count > 0
                 ? order.AppliedDiscounts.Sum(d => (decimal?)d["sum"] ?? 0m)
-                : ProgramResults(order).SelectMany(p => p["operations"]).Sum(o => (decimal)o["discountSum"]);
+                : RuleDiscount(order);
             return Math.Max(0m, order.SumAfterDiscount - discounts - order.ActivePayments().Sum(w => w.Sum));
         }
 
@@ -458,7 +461,8 @@ namespace StandIns
                 }
 
                 order.GuestId = guest.Id;
-                var amount = Money(sum ?? Due(order));
+                var due = Due(order);
+                var amount = Money(sum ?? due);
                 if (walletCode == "bonus")
                 {
                     if (amount > BonusLimit(order, guest))
@@ -468,18 +472,19 @@ namespace StandIns
 
                     ChangeBonus(guest, -amount);
                 }
-                else if (walletCode != "paymentCard" || !guest.HasPaymentCard || amount > Due(order))
+                else if (walletCode != "paymentCard" || !guest.HasPaymentCard || amount > due)
                 {
                     throw new InvalidOperationException("The guest can't pay " + amount + " by " + walletCode);
                 }
 
                 var payment = new Payment { TransactionId = Guid.NewGuid(), Source = "app", GuestId = guest.Id, Wallets = ByLegalEntities(order, walletCode, amount) };
                 order.Payments.Add(payment);
+                var left = Due(order);
                 Notify(order, 1, "Order paid from the app", guest, new JObject
                 {
                     ["payments"] = new JArray(payment.Wallets.Select(WalletJson)),
-                    ["isPaid"] = Due(order) == 0m,
-                    ["sumToPay"] = Due(order),
+                    ["isPaid"] = left == 0m,
+                    ["sumToPay"] = left,
                     ["autoClose"] = autoClose,
                 });
                 return payment.TransactionId;
