@@ -40,6 +40,16 @@ namespace VelmerixAgent.Tests.Core
             Assert.True(condition());
         }
 
+        /// <summary>
+        /// 005's contexts share one SqliteConnection, and the queue removes each sent request on a continuation of its own:
+        /// the test lets each removal end before it adds the next request, and a poll that meets a removal reads again.
+        /// </summary>
+        private static int Undone(RequestRepository repository)
+        {
+            try { return repository.GetUndoneRequests().Count; }
+            catch (InvalidOperationException) { return -1; }
+        }
+
         private static BatchRequestInQueue InQueue(string operation, Guid orderId, params IOrderCommand[] commands) =>
             new BatchRequestInQueue(operation, new PosApiBatchRequest(ApiV2RequestFactory.CreateBatch(orderId, commands).Build().GetRequests()), orderId);
 
@@ -59,15 +69,18 @@ namespace VelmerixAgent.Tests.Core
                 {
                     queue.OnBadRequest += (_, e) => metricSender.Send(e.ToMetrics());
                     queue.Start();
+                    WaitFor(() => backend.Server.OrderState(leftOver) != null && Undone(repository) == 0);
+                    Assert.Equal(300m, (decimal)backend.Server.OrderState(leftOver)["order"]["sum"]);
+
                     var orderId = Guid.NewGuid();
-                    var unknown = Guid.NewGuid();
                     new CommandAndRequestQueue(queue).Push("Precheque", orderId, new IOrderCommand[]
                         { new CreateOrUpdateOrderCommand(Cash(orderId, ("202", 150m, 0m))), new SetSumForBonusesCommand(orderId, 150m) });
-                    queue.ExecuteQueuedNoWait(InQueue("Close", unknown, new CloseCommand(unknown)));
-
-                    WaitFor(() => repository.GetUndoneRequests().Count == 0 && metrics.Count == 1);
-                    Assert.Equal(300m, (decimal)backend.Server.OrderState(leftOver)["order"]["sum"]);
+                    WaitFor(() => backend.Server.OrderState(orderId) != null && Undone(repository) == 0);
                     Assert.Equal(150m, (decimal)backend.Server.OrderState(orderId)["sumForBonuses"]);
+
+                    var unknown = Guid.NewGuid();
+                    queue.ExecuteQueuedNoWait(InQueue("Close", unknown, new CloseCommand(unknown)));
+                    WaitFor(() => metrics.Count == 1 && Undone(repository) == 0);
                     var bad = metrics.Peek(1).Single();
                     Assert.Equal(("Close", "BadRequest", MetricLevel.Error, 404, unknown.ToString()),
                         (bad.Type, bad.ErrorType, bad.MetricLevel, bad.HttpStatusCode, bad.OrderId));
