@@ -32,22 +32,19 @@ namespace VelmerixAgent.Tests.Core
 {
     public class CoreJobsTests
     {
+        /// <summary>005's contexts share one SqliteConnection: a poll that meets another thread's write reads again.</summary>
         private static void WaitFor(Func<bool> condition)
         {
             var sw = Stopwatch.StartNew();
-            while (!condition() && sw.Elapsed < TimeSpan.FromSeconds(20))
+            while (!Holds(condition) && sw.Elapsed < TimeSpan.FromSeconds(20))
                 Thread.Sleep(50);
             Assert.True(condition());
         }
 
-        /// <summary>
-        /// 005's contexts share one SqliteConnection, and the queue removes each sent request on a continuation of its own:
-        /// the test lets each removal end before it adds the next request, and a poll that meets a removal reads again.
-        /// </summary>
-        private static int Undone(RequestRepository repository)
+        internal static bool Holds(Func<bool> condition)
         {
-            try { return repository.GetUndoneRequests().Count; }
-            catch (InvalidOperationException) { return -1; }
+            try { return condition(); }
+            catch (InvalidOperationException) { return false; }
         }
 
         private static BatchRequestInQueue InQueue(string operation, Guid orderId, params IOrderCommand[] commands) =>
@@ -68,19 +65,21 @@ namespace VelmerixAgent.Tests.Core
                 using (var queue = RequestQueue.Create(() => backend.PosV2, repository, TimeSpan.FromSeconds(10)))
                 {
                     queue.OnBadRequest += (_, e) => metricSender.Send(e.ToMetrics());
+                    // The queue removes each sent request on a continuation of its own, and the removals share 005's one
+                    // connection: each ends before the next request is added.
                     queue.Start();
-                    WaitFor(() => backend.Server.OrderState(leftOver) != null && Undone(repository) == 0);
+                    WaitFor(() => backend.Server.OrderState(leftOver) != null && repository.GetUndoneRequests().Count == 0);
                     Assert.Equal(300m, (decimal)backend.Server.OrderState(leftOver)["order"]["sum"]);
 
                     var orderId = Guid.NewGuid();
                     new CommandAndRequestQueue(queue).Push("Precheque", orderId, new IOrderCommand[]
                         { new CreateOrUpdateOrderCommand(Cash(orderId, ("202", 150m, 0m))), new SetSumForBonusesCommand(orderId, 150m) });
-                    WaitFor(() => backend.Server.OrderState(orderId) != null && Undone(repository) == 0);
+                    WaitFor(() => backend.Server.OrderState(orderId) != null && repository.GetUndoneRequests().Count == 0);
                     Assert.Equal(150m, (decimal)backend.Server.OrderState(orderId)["sumForBonuses"]);
 
                     var unknown = Guid.NewGuid();
                     queue.ExecuteQueuedNoWait(InQueue("Close", unknown, new CloseCommand(unknown)));
-                    WaitFor(() => metrics.Count == 1 && Undone(repository) == 0);
+                    WaitFor(() => metrics.Count == 1 && repository.GetUndoneRequests().Count == 0);
                     var bad = metrics.Peek(1).Single();
                     Assert.Equal(("Close", "BadRequest", MetricLevel.Error, 404, unknown.ToString()),
                         (bad.Type, bad.ErrorType, bad.MetricLevel, bad.HttpStatusCode, bad.OrderId));

@@ -212,7 +212,7 @@ namespace VelmerixAgent.Tests.RkBll
         public static void WaitFor(Func<bool> condition, string what, int seconds = 20)
         {
             var until = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
+            while (!VelmerixAgent.Tests.Core.CoreJobsTests.Holds(condition))
             {
                 Assert.True(DateTime.Now < until, "Timed out waiting for " + what);
                 Thread.Sleep(100);

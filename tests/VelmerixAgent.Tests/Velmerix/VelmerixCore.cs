@@ -91,7 +91,7 @@ namespace VelmerixAgent.Tests.Velmerix
         public static void WaitFor(Func<bool> condition)
         {
             var sw = Stopwatch.StartNew();
-            while (!condition() && sw.Elapsed < TimeSpan.FromSeconds(30))
+            while (!VelmerixAgent.Tests.Core.CoreJobsTests.Holds(condition) && sw.Elapsed < TimeSpan.FromSeconds(30))
                 Thread.Sleep(50);
             Assert.True(condition());
         }
