@@ -55,8 +55,10 @@ namespace Agents.AsyncQueue {
             if(isDisposed)
                 throw new ObjectDisposedException("ExecutionQueue");
             
-            requestQueue.Enqueue(handlingItem);
-            queueIsEmpytEvent.Reset();
+            lock(requestQueue) {
+                requestQueue.Enqueue(handlingItem);
+                queueIsEmpytEvent.Reset();
+            }
             onNewEvent.Set();
         }
 
@@ -82,11 +84,17 @@ namespace Agents.AsyncQueue {
 
         private void ThreadProcedure() {
             while (!isDisposed) {
-                onNewEvent.WaitOne();
+                try {
+                    onNewEvent.WaitOne();
+                } catch (ObjectDisposedException) {
+                    break;
+                }
                 while(!isDisposed) {
-                    if (requestQueue.IsEmpty) {
-                        queueIsEmpytEvent.Set();
-                        break;
+                    lock(requestQueue) {
+                        if (requestQueue.IsEmpty) {
+                            queueIsEmpytEvent.Set();
+                            break;
+                        }
                     }
 
                     TArg handlingItem;
