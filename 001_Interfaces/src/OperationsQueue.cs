@@ -20,6 +20,7 @@ namespace Agents.AsyncQueue {
         readonly private ExecutionQueue<IOperation> runQueue;
         readonly ConcurrentQueue<IOperation> operationsQueue = new ConcurrentQueue<IOperation>();
         readonly QueueWaitTimeCalculator waitTimeCalculator;
+        readonly object enqueueLock = new object();
 
         public OperationsQueue() {
             {
@@ -91,9 +92,11 @@ namespace Agents.AsyncQueue {
             if(cancellationTokensource.IsCancellationRequested)
                 throw new ObjectDisposedException("RequestQueueWithRetries");
 
-            operationsQueue.Enqueue(operation);
-            waitTimeCalculator.SetEnqueued(operation);
-            runQueue.Enqueue(operation);
+            lock(enqueueLock) {
+                operationsQueue.Enqueue(operation);
+                waitTimeCalculator.SetEnqueued(operation);
+                runQueue.Enqueue(operation);
+            }
             return operation.WaitUntilOperationIsDoneAsync();
         }
 
