@@ -68,6 +68,12 @@ namespace Agents.AsyncQueue {
             } else if(tmpState == ExecutionState.BetweenCallDelay) {
                 if(tmpCurrentOperationDelayInterval != null)
                     result += tmpCurrentOperationDelayInterval.CalcExpectToWaitSince(CurrentTime);
+                if(operations.Count > 1) {
+                    result += (lastOperation != null)
+                        ? lastOperation.ExpectedToDone()
+                        : TimeSpan.Zero;
+                    result += operationDelayCalculator.GetFor(0);
+                }
             }
 
             return result;
