@@ -56,7 +56,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void OrganizationSettings_AreStoredAndReadBack_PaymentWithoutPhotoAlwaysAllowed()
+        public void OrganizationSettings_AreStoredAndReadBack()
         {
             using (var db = new CoreDb())
             {
@@ -73,7 +73,7 @@ namespace VelmerixAgent.Tests.Core
                 repository.AddOrUpdate(changed);
 
                 var read = new OrganizationRepository(db.Factory).GetOrNull().StoredItem.ToActualSettings();
-                var expected = new ActualSettings(settings.ClientId, "b", "f", OrganizationMode.Hybrid, false, true, 0.3m, 0m, 0m, 60, false, false, false, false);
+                var expected = new ActualSettings(settings.ClientId, "b", "f", OrganizationMode.Hybrid, false, false, 0.3m, 0m, 0m, 60, false, false, false, false);
                 Assert.Equal(JsonConvert.SerializeObject(expected), JsonConvert.SerializeObject(read));
                 using (var context = db.Factory.Create())
                     Assert.Equal(1, context.Organization.Count());

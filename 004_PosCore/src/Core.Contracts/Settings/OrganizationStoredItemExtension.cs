@@ -49,7 +49,7 @@ namespace Agents.Pos.Core.Settings
             item.FooterForUnknownUser = settings.FooterForUnknownUser;
             item.Mode = settings.Mode;
             item.AllowPayWithBonusesOnCashDiscount = settings.AllowPayWithBonusesOnCashDiscount;
-            item.AllowPaymentWithoutPhoto = true;
+            item.AllowPaymentWithoutPhoto = settings.AllowPaymentWithoutPhoto;
             item.MaximumBonusPercent = settings.MaximumBonusPercent;
             item.MinimumLocalPaymentBonusThreshold = settings.MinimumLocalPaymentBonusThreshold;
             item.MinimumCashPayment = settings.MinimumCashPayment;
