@@ -28,6 +28,9 @@ namespace VelmerixAgent.Tests.Velmerix
             var checkin = core.Do(w.Checkin, CheckinArgs.BySearch("1000002", UserSearchScope.Card, order, NoLimits));
             Assert.Equal(("Анна Смирнова", 300m), (checkin.UserData.FullName, checkin.PaymentLimits.Single(l => l.WalletCode == "bonus").MaxSum));
             Assert.Equal(checkin.UserData.GuestId, new OrderRepository(core.Core.DbContextFactory).GetOrNull(order.Id).Guest.Id);
+            core.Do(w.Reset, new ResetArgs { OrderId = order.Id });
+            Assert.Null(new OrderRepository(core.Core.DbContextFactory).GetOrNull(order.Id).Guest);
+            core.Do(w.Checkin, CheckinArgs.BySearch("1000002", UserSearchScope.Card, order, NoLimits));
 
             core.Do(w.Pay, new PayArgs(order.Id, Guid.NewGuid(), Bonus(100m), null));
             Assert.Contains("Оплачено бонусами: 100.00", core.Do(w.CloseOrder, new CloseOrderArgs(order.Id, 500m)).ChequeFooter);

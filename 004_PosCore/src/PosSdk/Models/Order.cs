@@ -64,7 +64,7 @@ namespace Agents.Pos.Core.Models
                 var productLimitProcentage = productLimit?.MaxBonusPayment ?? decimal.One;
                 decimal bonusLimitProcentage;
                 if (productLimitProcentage > decimal.One)
-                    bonusLimitProcentage = productLimitProcentage / item.Sum;
+                    bonusLimitProcentage = item.Sum == decimal.Zero ? decimal.Zero : productLimitProcentage / item.Sum;
                 else
                     bonusLimitProcentage = productLimitProcentage;
 
@@ -198,6 +198,7 @@ namespace Agents.Pos.Core.Models
             if (Guest != null)
                 Enqueue(new UnbindUserFromOrderCommand(Id));
 
+            Guest = null;
             return this;
         }
 
@@ -232,6 +233,7 @@ namespace Agents.Pos.Core.Models
             TryCancelPayment();
             storedItem.GuestId = null;
             storedItem.Guest = null;
+            Guest = null;
 
             Enqueue(new ResetOrderCommand(Id));
             Finish();
