@@ -24,6 +24,10 @@ namespace Agents.Pos.Core.Dal.Repositories
                                        .FirstOrDefault(p => p.Code == promocode.PrintableValue);
                 if (fulfilled != null)
                 {
+                    var staleReserved = context.Promocodes
+                                               .FirstOrDefault(p => p.OrderId == orderIdStr && p.Code != promocode.PrintableValue);
+                    if (staleReserved != null)
+                        context.Remove(staleReserved);
                     fulfilled.OrderId = orderIdStr;
                     context.Promocodes.Update(fulfilled);
                     context.SaveChanges();
