@@ -43,15 +43,15 @@ namespace Agents.Pos.Velmerix.Bll.Jobs
                 return JobResult.Error("Load notifications failed: " + ExceptionHelper.GetErrorString(ex));
             }
 
-            lastCheckTime = notificationResult.CheckTime;
-
             var notifications = notificationResult.Notifications;
             if (!notifications.Any())
             {
+                lastCheckTime = notificationResult.CheckTime;
                 return JobResult.Nothing;
             }
 
             this.UpdateDbWith(notifications);
+            lastCheckTime = notificationResult.CheckTime;
 
             var responseCheckTimeString = this.lastCheckTime.ToString("yyyy-MM-dd HH:mm:ss[fff]");
             var message = $"Loaded {notifications.Length} notifications from server. " +
