@@ -28,6 +28,10 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
         public override ChequeFooterResult DoLocal(IWithOrderId request)
         {
             var order = GetOrNull(request.OrderId);
+            if (order == null)
+            {
+                return new ChequeFooterResult();
+            }
             if (order.Promocode.IsEmpty)
             {
                 order.BindPromocode(promocodePool.TryReserve(order.Id));
