@@ -29,6 +29,11 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
         {
             var order = GetOrNull(request.OrderId);
 
+            if (order == null)
+            {
+                return Sender.SendCloseOrder(request, footerBuilder, Name);
+            }
+
             if (!order.IsLocalOnly)
             {
                 if (order.HasUpdates || order.Guest != null)
@@ -46,6 +51,11 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
         public override CloseResult DoLocal(CloseOrderArgs request)
         {
             var order = GetOrNull(request.OrderId);
+            if (order == null)
+            {
+                throw new BusinessException(Name, "Неизвестный заказ");
+            }
+
             if (order.Promocode.IsEmpty)
             {
                 order.BindPromocode(pool.TryReserve(order.Id));
