@@ -123,7 +123,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                 payments.AddRange(this.ToWalletPayments(this.Param.Cheque.ChequeData.Discounts.Select(p => new KeyValuePair<string, decimal>(p.Id, -p.Amount))));
             }
 
-            payments.AddRange(this.ToWalletPayments(this.rk7Order.Sessions.SelectMany(s => s.Prepays).Where(p => !p.IsDeleted && PayedStates.Contains(p.State)).Select(p => new KeyValuePair<string, decimal>(p.Guid, p.Amount / CentsCount))));
+            payments.AddRange(this.ToWalletPayments(this.rk7Order.Sessions.SelectMany(s => s?.Prepays ?? new List<Rk7PrepayItem>()).Where(p => !p.IsDeleted && PayedStates.Contains(p.State)).Select(p => new KeyValuePair<string, decimal>(p.Guid, p.Amount / CentsCount))));
 
             this.Logger.Debug($"Retrieved payments: {String.Join(",", payments)}");
 
