@@ -15,12 +15,12 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.RKeeper {
                 Modificators    = null,
                 Name            = value.Name,
                 Price           = value.Price,
-                Quantity        = value.Count + 1000,
+                Quantity        = value.Count * 1000,
                 State           = value.State,
                 Uni             = value.Uni,
                 Voids           = null,
                 LineGuid        = value.LineGuid,
-                SourceQuantity  = value.Count + 1000,
+                SourceQuantity  = value.Count * 1000,
             };
         }
     }
