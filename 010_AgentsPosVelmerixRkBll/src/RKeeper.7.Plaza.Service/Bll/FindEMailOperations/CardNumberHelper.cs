@@ -28,7 +28,10 @@ namespace Agents.Pos.Velmerix.Rk.Bll.FindEMailOperations
                     throw new InvalidOperationException(string.Format("Iteration count [{0}] exceeded iteration limit [{1}]", iterationNum, iterationLimit));
                 }
 
-                guestCardNumber = randomGenerator.Next(1, Int32.MaxValue);
+                lock (randomGenerator)
+                {
+                    guestCardNumber = randomGenerator.Next(1, Int32.MaxValue);
+                }
 
                 tmpCustomer = repoCustomers.GetByCardNumber(guestCardNumber);
 
