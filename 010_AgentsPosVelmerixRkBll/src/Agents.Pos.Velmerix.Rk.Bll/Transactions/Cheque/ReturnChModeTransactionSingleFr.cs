@@ -39,7 +39,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
 
             if (Param.Cheque.ChequeData.Payments.HasSolvonorBonuses(Settings.FfMode, Settings.TsMode) || Param.Cheque.ChequeData.Payments.HasSolvonorPayments(Settings.FfMode, Settings.TsMode) || Param.Cheque.ChequeData.Discounts.HasSolvonorDiscounts(Settings.FfMode, Settings.TsMode))
             {
-                IList<CancelledOrderItem> failedToCommitSolvonorLines = Param.Cheque.ChequeData.Lines.Where(l => !l.LineType.Equals("modify", StringComparison.OrdinalIgnoreCase) && !l.IsChild()).ToList().ToCanceledOrderItems();
+                IList<CancelledOrderItem> failedToCommitSolvonorLines = Param.Cheque.ChequeData.Lines.Where(l => !string.Equals(l.LineType, "modify", StringComparison.OrdinalIgnoreCase) && !l.IsChild()).ToList().ToCanceledOrderItems();
                 IList<WalletRefund> solvonorRefunds = Param.Cheque.ChequeData.ToWalletRefunds(Settings.FfMode, Settings.TsMode, Settings.BonusAsDiscount);
                 var refundId = Guid.NewGuid();
                 PosOperationExecutor.Do(PosOperationFactory.Refund.WithGlobalRequestId(GlobalRequestId).WithLogging(true).WithMetrics(PosMetricSender).WithTerminalInfo(Param?.Cheque?.StationCode),

@@ -58,7 +58,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
 
             if (refunds.Any())
             {
-                var cancelledItems = Param.Cheque.ChequeData.Lines.Where(l => !l.IsChild() && !l.LineType.Equals("modify", StringComparison.InvariantCultureIgnoreCase))
+                var cancelledItems = Param.Cheque.ChequeData.Lines.Where(l => !l.IsChild() && !string.Equals(l.LineType, "modify", StringComparison.InvariantCultureIgnoreCase))
                     .ToList()
                     .ToCanceledOrderItems();
 

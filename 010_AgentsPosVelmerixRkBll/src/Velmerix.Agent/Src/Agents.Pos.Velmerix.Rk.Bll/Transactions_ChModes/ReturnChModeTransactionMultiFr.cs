@@ -72,7 +72,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                     this.repoOrders.Save(orderInfo);
                 }
 
-                var cancelledItems = Param.Cheque.ChequeData.Lines.Where(l => !l.LineType.Equals("modify", StringComparison.InvariantCultureIgnoreCase) && !l.IsChild())
+                var cancelledItems = Param.Cheque.ChequeData.Lines.Where(l => !string.Equals(l.LineType, "modify", StringComparison.InvariantCultureIgnoreCase) && !l.IsChild())
                         .ToList()
                         .ToCanceledOrderItems();
 

@@ -69,10 +69,10 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Converters
                     extraAmount = 0,
                     sumAfterDisc = 0;
 
-            if ((!value.LineType.Equals("modify", StringComparison.OrdinalIgnoreCase) && !value.IsChild())
-                || value.LineType.Equals("dish", StringComparison.OrdinalIgnoreCase))
+            if ((!string.Equals(value.LineType, "modify", StringComparison.OrdinalIgnoreCase) && !value.IsChild())
+                || string.Equals(value.LineType, "dish", StringComparison.OrdinalIgnoreCase))
             {
-                if (value.LineType.Equals("dish"))
+                if (string.Equals(value.LineType, "dish"))
                 {
                     sumAmount = value.GetSourceAmount2Fr();
                     discAmount = value.GetCashboxDiscount(ffMode, tsMode, bonusAsDiscount);
@@ -106,9 +106,9 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Converters
                 extraAmount = 0,
                 sumAfterDisc = 0;
 
-            if (!value.LineType.Equals("modify", StringComparison.OrdinalIgnoreCase) && !value.IsChild())
+            if (!string.Equals(value.LineType, "modify", StringComparison.OrdinalIgnoreCase) && !value.IsChild())
             {
-                if (value.LineType.Equals("dish"))
+                if (string.Equals(value.LineType, "dish"))
                 {
                     sumAmount = value.GetSourceAmount();
                     discAmount = value.GetCashboxDiscount(ffMode, tsMode, bonusAsDiscount);

@@ -21,7 +21,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards
             if (values == null)
                 return decimal.Zero;
 
-            return values.Where(l => !l.LineType.Equals("combo", StringComparison.OrdinalIgnoreCase))
+            return values.Where(l => !string.Equals(l.LineType, "combo", StringComparison.OrdinalIgnoreCase))
                 .Sum(line => line.GetSourceAmount());
         }
 
@@ -31,7 +31,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards
             if (values == null)
                 return decimal.Zero;
 
-            var sum = values.Where(l => !l.LineType.Equals("combo", StringComparison.OrdinalIgnoreCase))
+            var sum = values.Where(l => !string.Equals(l.LineType, "combo", StringComparison.OrdinalIgnoreCase))
                 .Sum(line => line.GetSourceAmount() +
                              line.GetCashboxDiscount(ffMode, tsMode, bonusAsDiscount) +
                              line.GetCashboxExtracharge());
@@ -48,7 +48,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards
             if (values == null)
                 return decimal.Zero;
              
-            return values.Where(l => !l.LineType.Equals("combo", StringComparison.OrdinalIgnoreCase))
+            return values.Where(l => !string.Equals(l.LineType, "combo", StringComparison.OrdinalIgnoreCase))
                 .Sum(line => line.GetCashboxDiscount(ffMode, tsMode, bonusAsDiscount));
         }
 
@@ -58,7 +58,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Extensions.FarCards
             if (value == null)
                 return decimal.Zero;
 
-            return value.Where(l => !l.LineType.Equals("combo", StringComparison.OrdinalIgnoreCase))
+            return value.Where(l => !string.Equals(l.LineType, "combo", StringComparison.OrdinalIgnoreCase))
                 .Sum(line => line.GetSolvonorDiscount(ffMode, tsMode, bonusAsDiscount));
         }
 
