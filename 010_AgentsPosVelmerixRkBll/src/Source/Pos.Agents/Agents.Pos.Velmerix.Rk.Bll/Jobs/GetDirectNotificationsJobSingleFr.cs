@@ -40,10 +40,12 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Jobs
                 if (order == null)
                 {
                     this.Logger.Warn($"Order {notification.OrderId} not exists on r-keeper");
+                    this.retryNotifications.Remove(notification);
                     return;
                 }
                 if (order.Paid)
                 {
+                    this.retryNotifications.Remove(notification);
                     return;
                 }
 
