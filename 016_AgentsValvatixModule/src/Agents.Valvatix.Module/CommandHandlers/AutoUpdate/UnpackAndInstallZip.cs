@@ -72,6 +72,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.AutoUpdate
             catch (Exception e)
             {
                 Logger.Error("Error on extracting zip archive: " + autoUpdateInfo.FileName + ". ", e, important:true);
+                throw;
             }
         }
 
