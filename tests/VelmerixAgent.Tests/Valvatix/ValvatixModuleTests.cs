@@ -121,13 +121,15 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J28_CancelOneCommandThenAllAndLaterCommandsStillRun()
+        public void J28_CancelListedCommandsThenAllAndLaterCommandsStillRun()
         {
             const string slowUpload = "{\"LogPaths\":[{\"SourceId\":\"logs\",\"LogName\":\"agent.log\"}],\"UploadSettings\":{\"MaxPortionSize\":100,\"InterPortionDelay\":60000}}";
             var upload = server.Enqueue("GetLogs", slowUpload);
-            Assert.True(server.WaitFor(() => server.UploadedPortions("logs", "agent.log") == 1, Wait));
-            Run("Cancel", "{\"CommandIds\":[\"" + upload + "\"]}");
+            var other = server.Enqueue("GetLogs", slowUpload);
+            Assert.True(server.WaitFor(() => server.UploadedPortions("logs", "agent.log") == 1 && server.LastState(other) == "running", Wait));
+            Run("Cancel", "{\"CommandIds\":[\"" + upload + "\",\"" + other + "\"]}");
             Assert.Equal("canceled", server.LastState(upload));
+            Assert.Equal("canceled", server.LastState(other));
 
             var second = server.Enqueue("GetLogs", slowUpload);
             Assert.True(server.WaitFor(() => server.LastState(second) == "running", Wait));

@@ -21,7 +21,7 @@ namespace Agents.Valvatix.Module.CommandHandlers.Cancel
             var hasDone = false;
             foreach (var commandIdToCancel in argsEntity.CommandIds)
             {
-                hasDone = hasDone || context.Scheduler.TryCancel(commandIdToCancel);
+                hasDone = context.Scheduler.TryCancel(commandIdToCancel) || hasDone;
             }
 
             return hasDone
