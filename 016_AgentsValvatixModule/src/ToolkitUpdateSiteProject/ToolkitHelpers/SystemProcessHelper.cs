@@ -13,21 +13,21 @@ namespace Agents.Valvatix.Module.Helpers
         {
             return new Process
             {
-                StartInfo = {FileName = "cmd", Arguments = $@"/{GetSystemDiskName()} net stop ""{serviceName}"" & net start ""{serviceName}"""}
+                StartInfo = {FileName = "cmd", Arguments = $@"/C net stop ""{serviceName}"" & net start ""{serviceName}"""}
             };
         }
 
         public static Process CreateKillProcessCmdCommand(char systemDiskName, int currentProcessId) =>
             new Process
             {
-                StartInfo = {FileName = "cmd", Arguments = $@"/{systemDiskName} taskkill /f /pid ""{currentProcessId}"" >null "}
+                StartInfo = {FileName = "cmd", Arguments = $@"/C taskkill /f /pid ""{currentProcessId}"" >null "}
             };
 
         public static Process CreateStartProcessCmdCommand(
             char systemDiskName, string processName, string assemblyLocation) =>
             new Process
             {
-                StartInfo = {FileName = "cmd", Arguments = $@"/{systemDiskName} start ""{processName}"" ""{assemblyLocation}"" "}
+                StartInfo = {FileName = "cmd", Arguments = $@"/C start ""{processName}"" ""{assemblyLocation}"" "}
             };
 
         public static char GetSystemDiskName() => Path.GetPathRoot(Environment.SystemDirectory)[0];
