@@ -32,7 +32,7 @@ namespace Module.Pos.Auth.Credentials.RKeeperRestaurant
 		public string Schema { get; } = RKeeperRestaurantIdSchemaName;
 
 		[JsonConstructor]
-		public RKeeperRestaurantCredentials([JetBrains.Annotations.NotNull] string identity, [JetBrains.Annotations.NotNull] string password)
+		public RKeeperRestaurantCredentials([JetBrains.Annotations.NotNull] string identity, [JetBrains.Annotations.NotNull][JsonProperty("secret")] string password)
 		{
 			if (string.IsNullOrWhiteSpace(identity))
 			{
