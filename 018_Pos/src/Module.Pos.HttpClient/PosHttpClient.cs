@@ -85,7 +85,7 @@ namespace Module.Pos.HttpClient
             this.authenticator = authenticator;
             var handler = new HttpClientHandler { AutomaticDecompression = decompressionMethods };
             var loggingHandler = logger != null ? new LoggingHandler(logger, handler) : (HttpMessageHandler)handler;
-            client = new System.Net.Http.HttpClient(loggingHandler) { BaseAddress = baseUri };
+            client = new System.Net.Http.HttpClient(loggingHandler) { BaseAddress = baseUri, Timeout = System.Threading.Timeout.InfiniteTimeSpan };
         }
 
         public Task<HttpResponseMessage> SendAsync(HttpRequestMessage request)
