@@ -66,26 +66,34 @@ namespace Module.Pos.HttpClient.Authenticator
 
         public async Task RenewSessionToken(CancellationToken cancellationToken)
         {
-            this.sessionTokenRepository.Clear(this.apiName);
+            var hadToken = this.sessionTokenRepository.TryGet(this.apiName, out string staleToken);
 
             var lockObject = this.namedLocks.GetOrAdd(this.apiName, new object());
             lock (lockObject)
             {
+                if (hadToken && this.sessionTokenRepository.TryGet(this.apiName, out string currentToken) && currentToken == staleToken)
+                {
+                    this.sessionTokenRepository.Clear(this.apiName);
+                }
+
                 if (!this.sessionTokenRepository.TryGet(this.apiName, out string _))
                 {
-                    var request = new HttpRequestMessage
-                    {
-                        Method = HttpMethod.Post,
-                        Content = new StringContent(JsonConvert.SerializeObject(this.credentials)),
-                    };
-
-                    request.Headers.Add(HeaderName.ApiNameHeader, this.apiName);
-
                     HttpResponseMessage response;
 
                     try
                     {
-                        response = this.policy.Execute(() => this.client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken).Result);
+                        response = this.policy.Execute(() =>
+                        {
+                            var request = new HttpRequestMessage
+                            {
+                                Method = HttpMethod.Post,
+                                Content = new StringContent(JsonConvert.SerializeObject(this.credentials)),
+                            };
+
+                            request.Headers.Add(HeaderName.ApiNameHeader, this.apiName);
+
+                            return this.client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken).Result;
+                        });
                     }
                     catch (Exception ex)
                     {
