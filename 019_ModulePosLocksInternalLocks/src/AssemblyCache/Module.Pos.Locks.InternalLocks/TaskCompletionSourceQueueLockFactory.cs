@@ -35,7 +35,7 @@ namespace Module.Pos.HttpClient.Locks.InternalLock
 
             public void SetFaulted(Exception e)
             {
-                Tcs.SetException(e);
+                Tcs.TrySetException(e);
                 IsReleased = true;
             }
 
@@ -109,10 +109,12 @@ namespace Module.Pos.HttpClient.Locks.InternalLock
                 if (!lockQueue.TryPeek(out var peekedLock) || peekedLock != namedLock)
                 {
                     ReleaseAllWithException(new LockException(namedLock, "The lock is not available to release because it is not first in lock queue"));
+                    return;
                 }
                 if (flowValue.Value != namedLock.Resource)
                 {
                     ReleaseAllWithException(new LockException(namedLock, "The lock is not available to release in current async flow"));
+                    return;
                 }
                 lockQueue.TryDequeue(out var dequeuedLock);
                 peekedLock.SetReleased();
@@ -121,7 +123,6 @@ namespace Module.Pos.HttpClient.Locks.InternalLock
                 if (lockQueue.TryPeek(out var peekedLock2))
                 {
                     peekedLock2.SetEntered();
-                    flowValue.Value = peekedLock2.Resource;
                 }
             }
         }
@@ -153,7 +154,11 @@ namespace Module.Pos.HttpClient.Locks.InternalLock
         {
             var lockToAcquire = CreateLock(resource);
             QueueLock(lockToAcquire);
-            return lockToAcquire.GetTask().ContinueWith(_ => (IDisposable)lockToAcquire);
+            return lockToAcquire.GetTask().ContinueWith(t =>
+            {
+                t.GetAwaiter().GetResult();
+                return (IDisposable)lockToAcquire;
+            });
         }
     }
 }
