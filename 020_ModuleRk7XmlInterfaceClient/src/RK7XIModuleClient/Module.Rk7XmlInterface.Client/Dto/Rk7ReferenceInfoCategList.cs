@@ -13,11 +13,11 @@ namespace Module.Rk7XmlInterface.Client.Dto
 	{
 		public Rk7ReferenceInfoCategList()
 		{
-			Hierarchy = new List<Rk7ReferenceItemClassificatorGroup>();
+			Hierarchy = new List<Rk7ReferenceItemCategListItem>();
 		}
 			
 		[XmlArray(ElementName = "RIChildItems")]
 		[XmlArrayItem(ElementName="TCategListItem")]
-		public List<Rk7ReferenceItemClassificatorGroup> Hierarchy {get;set;}
+		public List<Rk7ReferenceItemCategListItem> Hierarchy {get;set;}
 	}
 }
