@@ -24,6 +24,7 @@ namespace Module.Rk7XmlInterface.Client.Dto.Request
             Course = new Rk7RefItemBase();
             Dishes = new List<Rk7DishItem>();
             Combos = new List<Rk7ComboItem>();
+            Discounts = new List<Rk7DiscountItem>();
             Prepays = new List<Rk7PrepayItem>();
         }
 
