@@ -11,7 +11,7 @@ namespace Module.Rk7XmlInterface.Client.Dto
     public class Rk7ReferenceItemParameter : Rk7ReferenceItemBase
     {
         [XmlArray("RIChildItems"), XmlArrayItem("TParameterException")]
-        private List<Rk7ReferenceItemParameterException> RiChildItems { get; set; }
+        public List<Rk7ReferenceItemParameterException> RiChildItems { get; set; }
 
         [XmlAttribute("AccessLevel")]
         public long AccessLevel { get; set; }
