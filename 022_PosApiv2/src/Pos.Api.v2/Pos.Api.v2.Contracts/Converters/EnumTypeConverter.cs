@@ -37,7 +37,7 @@ namespace Pos.Api.v2.Contracts.Converters
             {
                 return base.ConvertFrom(context, culture, value);
             }
-            return JsonConvert.DeserializeObject<string>(sValue, SerializerSettings);
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(sValue), SerializerSettings);
         }
 
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
