@@ -12,7 +12,7 @@ namespace VelmerixAgent.Tests.Core
     public class CompressLogJobTests
     {
         [Fact]
-        public void J23_CompressLogJob_GzipsLogFilesOlderThanADayInTheFileTargetsDirectory()
+        public void CompressLogJob_GzipsLogFilesOlderThanADayInTheFileTargetsDirectory()
         {
             var dir = Path.Combine(Path.GetTempPath(), "logs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

@@ -51,7 +51,7 @@ namespace VelmerixAgent.Tests.Core
             new BatchRequestInQueue(operation, new PosApiBatchRequest(ApiV2RequestFactory.CreateBatch(orderId, commands).Build().GetRequests()), orderId);
 
         [Fact]
-        public void J15_RequestQueue_ReplaysStoredRequestsAtStart_SendsNewOnes_AndReportsRefusedOnes()
+        public void RequestQueue_ReplaysStoredRequestsAtStart_SendsNewOnes_AndReportsRefusedOnes()
         {
             using (var db = new CoreDb())
             using (var backend = new CoreBackend())
@@ -120,7 +120,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J16_PingJob_TurnsTheServiceOfflineAndOnline_AndTheHybridExecutorWorksLocallyWhileOffline()
+        public void PingJob_TurnsTheServiceOfflineAndOnline_AndTheHybridExecutorWorksLocallyWhileOffline()
         {
             using (var backend = new CoreBackend())
             {
@@ -161,7 +161,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J17_ReservePromocodeJob_FillsThePool_AndAnOrderKeepsTheCodeItTook()
+        public void ReservePromocodeJob_FillsThePool_AndAnOrderKeepsTheCodeItTook()
         {
             using (var db = new CoreDb())
             using (var backend = new CoreBackend())
@@ -184,7 +184,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J18_SendMetricsJob_SendsQueuedMetrics_AndDropsThemWhenTheBackendRefuses()
+        public void SendMetricsJob_SendsQueuedMetrics_AndDropsThemWhenTheBackendRefuses()
         {
             using (var backend = new CoreBackend())
             {
@@ -209,7 +209,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J21_GuestSync_AdoptsTheServerEpoch_ThenLoadsGuestsAndBalances()
+        public void GuestSync_AdoptsTheServerEpoch_ThenLoadsGuestsAndBalances()
         {
             using (var db = new CoreDb())
             using (var backend = new CoreBackend())
@@ -249,7 +249,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J22_SettingsSync_ConvertsTheBackendsValues_KeepingCurrentOnesForBadValues()
+        public void SettingsSync_ConvertsTheBackendsValues_KeepingCurrentOnesForBadValues()
         {
             using (var db = new CoreDb())
             using (var backend = new CoreBackend())

@@ -184,7 +184,7 @@ namespace VelmerixAgent.Tests.Core
         }
 
         [Fact]
-        public void J20_ExpiredOrdersCleanerJob_DeletesOnlyOrdersFinishedLongerAgo()
+        public void ExpiredOrdersCleanerJob_DeletesOnlyOrdersFinishedLongerAgo()
         {
             using (var db = new CoreDb())
             {

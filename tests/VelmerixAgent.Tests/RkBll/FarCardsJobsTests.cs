@@ -8,12 +8,12 @@ using static VelmerixAgent.Tests.RkBll.RkEnvironment;
 
 namespace VelmerixAgent.Tests.RkBll
 {
-    /// <summary>J1-J9 (J10 is in the start's test): r_keeper's FarCards requests through FarCardsController as RkAppDaemon wires it.</summary>
+    /// <summary>r_keeper's FarCards requests through FarCardsController as RkAppDaemon wires it.</summary>
     [Collection("RkDaemon")]
     public class FarCardsJobsTests
     {
         [Fact]
-        public void J1_GetCardInfoEx_NotCheckWithoutOrder_AnswersGuestAndBalance()
+        public void GetCardInfoEx_NotCheckWithoutOrder_AnswersGuestAndBalance()
         {
             using (var env = new RkEnvironment())
             {
@@ -27,7 +27,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J2_GetCardInfoEx_OrderEditing_ChecksGuestIntoOrder()
+        public void GetCardInfoEx_OrderEditing_ChecksGuestIntoOrder()
         {
             using (var env = new RkEnvironment())
             {
@@ -43,7 +43,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J3_CommandCards_ListCheckinRequests_PickGuest_UpdateOrder()
+        public void CommandCards_ListCheckinRequests_PickGuest_UpdateOrder()
         {
             using (var env = new RkEnvironment())
             {
@@ -70,7 +70,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J4_GetCardInfoEx_OrderCalcAndAfterTransaction()
+        public void GetCardInfoEx_OrderCalcAndAfterTransaction()
         {
             using (var env = new RkEnvironment())
             {
@@ -88,7 +88,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J5_TransactionsEx_Sale_PaysBonusesClosesAndPrintsFooter()
+        public void TransactionsEx_Sale_PaysBonusesClosesAndPrintsFooter()
         {
             using (var env = new RkEnvironment())
             {
@@ -107,7 +107,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J6_TransactionsEx_OrderBill_PrechequeFooter()
+        public void TransactionsEx_OrderBill_PrechequeFooter()
         {
             using (var env = new RkEnvironment())
             {
@@ -123,7 +123,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J7_TransactionsEx_ReturnRefundsBonuses_RollbacksAndCancelBill()
+        public void TransactionsEx_ReturnRefundsBonuses_RollbacksAndCancelBill()
         {
             using (var env = new RkEnvironment())
             {
@@ -151,7 +151,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J8_FindEMail_IssuesCardsForCredentials()
+        public void FindEMail_IssuesCardsForCredentials()
         {
             using (var env = new RkEnvironment())
             {
@@ -172,7 +172,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J9_GetCardImageEx_GuestPhoto_AndDiscountLimitInfo()
+        public void GetCardImageEx_GuestPhoto_AndDiscountLimitInfo()
         {
             using (var env = new RkEnvironment())
             {

@@ -9,7 +9,7 @@ using static VelmerixAgent.Tests.RkBll.RkEnvironment;
 
 namespace VelmerixAgent.Tests.RkBll
 {
-    /// <summary>J11-J14: the r_keeper-side jobs through the scheduler RkAppBuilder registers.</summary>
+    /// <summary>The r_keeper-side jobs through the scheduler RkAppBuilder registers.</summary>
     [Collection("RkDaemon")]
     public class RkJobsTests
     {
@@ -19,7 +19,7 @@ namespace VelmerixAgent.Tests.RkBll
             order.Elements("Session").Elements("Prepay").SingleOrDefault(p => Guid.Parse((string)p.Attribute("guid")) == currency && (string)p.Attribute("deleted") != "true");
 
         [Fact]
-        public void J11_Notifications_AppPaymentBecomesPrepay_AndAutoClosesOrder_ThenTheSaleClosesIt()
+        public void Notifications_AppPaymentBecomesPrepay_AndAutoClosesOrder_ThenTheSaleClosesIt()
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.NotificationInterval = Often))
             {
@@ -44,7 +44,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J12_PriceLimitsSync_StoresLowLimitsOfThePriceType()
+        public void PriceLimitsSync_StoresLowLimitsOfThePriceType()
         {
             using (var env = new RkEnvironment())
             {
@@ -57,7 +57,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J13_RefreshTerminalInfo_FromSystemInfo()
+        public void RefreshTerminalInfo_FromSystemInfo()
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.RefreshTerminalInfoInterval = Often))
             {
@@ -69,7 +69,7 @@ namespace VelmerixAgent.Tests.RkBll
         }
 
         [Fact]
-        public void J14_PushLoyaltyDiscount_AnonymousActionsDiscountBecomesPrepay()
+        public void PushLoyaltyDiscount_AnonymousActionsDiscountBecomesPrepay()
         {
             using (var env = new RkEnvironment(tune: s => s.Plugin.PushDiscountTasksInterval = Often))
             {

@@ -13,7 +13,7 @@ namespace VelmerixAgent.Tests.Valvatix
     using StandIns;
     using Xunit;
 
-    /// <summary>J25-J29: the module as ValvatixAgentDaemonBuilder starts it, against the management stand-in.</summary>
+    /// <summary>The module as ValvatixAgentDaemonBuilder starts it, against the management stand-in.</summary>
     [Collection("Valvatix")]
     public sealed class ValvatixModuleTests : IDisposable
     {
@@ -60,7 +60,7 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J25_StartReportsInfoThenPollsCommandsAndSendsTheirStatuses()
+        public void StartReportsInfoThenPollsCommandsAndSendsTheirStatuses()
         {
             Assert.True(server.WaitFor(() => server.ClientInfos.Length > 0, Wait));
             var handlers = server.ClientInfos[0]["InstalledCommandHandlers"].Select(h => (string)h["Name"]).ToArray();
@@ -74,7 +74,7 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J26_LogSourcesListAndUploadInPortions()
+        public void LogSourcesListAndUploadInPortions()
         {
             Run("GetLogSourcesList");
             var sources = server.LogSourceLists.Last()["Sources"];
@@ -95,7 +95,7 @@ namespace VelmerixAgent.Tests.Valvatix
         [Theory]
         [InlineData("farcards_2.1.0.zip", @"Farcards/2.1.0", "Farcards.ini")]
         [InlineData("wsa_1.0.0.zip", @"Wsa/1.0.0", "WsaConfig.json")]
-        public void J27_AutoUpdateDownloadsChangedPortionsThenInstalls(string file, string agentDir, string unpacked)
+        public void AutoUpdateDownloadsChangedPortionsThenInstalls(string file, string agentDir, string unpacked)
         {
             Run("RequestAllFileChunkList", "[\"" + file + "\"]");
             Assert.True(server.WaitFor(() => server.InstallMessages.Contains("File " + file + " installed"), Wait));
@@ -110,7 +110,7 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J27_VelmerixUpdateChangesTheRestaurantIdInItsSettings()
+        public void VelmerixUpdateChangesTheRestaurantIdInItsSettings()
         {
             Run("RequestAllFileChunkList", "[\"velmerix_1.5.0.zip\"]");
             Assert.True(server.WaitFor(() => server.Issued("InstallFile").Any(id => server.LastState(id) != null && server.LastState(id) != "scheduled" && server.LastState(id) != "running"), Wait));
@@ -121,7 +121,7 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J28_CancelListedCommandsThenAllAndLaterCommandsStillRun()
+        public void CancelListedCommandsThenAllAndLaterCommandsStillRun()
         {
             const string slowUpload = "{\"LogPaths\":[{\"SourceId\":\"logs\",\"LogName\":\"agent.log\"}],\"UploadSettings\":{\"MaxPortionSize\":100,\"InterPortionDelay\":60000}}";
             var upload = server.Enqueue("GetLogs", slowUpload);
@@ -146,7 +146,7 @@ namespace VelmerixAgent.Tests.Valvatix
         }
 
         [Fact]
-        public void J29_RestartServiceRunsAsFarAsMonoAllows()
+        public void RestartServiceRunsAsFarAsMonoAllows()
         {
             Run("RestartService");
         }

@@ -8,7 +8,7 @@ namespace VelmerixAgent.Tests.Velmerix
     using Xunit;
     using static VelmerixCore;
 
-    /// <summary>J24 Fast anonymous mode (PreferFastAnonymous): an order goes to the backend synchronously only once a guest is checked in.</summary>
+    /// <summary>Fast anonymous mode (PreferFastAnonymous): an order goes to the backend synchronously only once a guest is checked in.</summary>
     [Collection("VelmerixCore")]
     public sealed class FastWorkflowTests : IClassFixture<FastCore>
     {
@@ -17,7 +17,7 @@ namespace VelmerixAgent.Tests.Velmerix
         public FastWorkflowTests(FastCore core) => this.core = core;
 
         [Fact]
-        public void J24_Fast_AnonymousOrderIsServedLocally_UntilAGuestChecksIn()
+        public void Fast_AnonymousOrderIsServedLocally_UntilAGuestChecksIn()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("104", 250m));
@@ -39,7 +39,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J19_Fast_AppPaymentNotification_RegistersTheCheckin_OfflineFooterFallsBack()
+        public void Fast_AppPaymentNotification_RegistersTheCheckin_OfflineFooterFallsBack()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("201", 300m));

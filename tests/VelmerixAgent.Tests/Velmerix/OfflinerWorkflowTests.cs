@@ -11,7 +11,7 @@ namespace VelmerixAgent.Tests.Velmerix
     using Xunit;
     using static VelmerixCore;
 
-    /// <summary>J24 Offliner mode (AllowLocalPayments): orders are kept in velmerix.db; offline the synced guests check in and pay with bonuses.</summary>
+    /// <summary>Offliner mode (AllowLocalPayments): orders are kept in velmerix.db; offline the synced guests check in and pay with bonuses.</summary>
     [Collection("VelmerixCore")]
     public sealed class OfflinerWorkflowTests : IClassFixture<OfflinerCore>
     {
@@ -20,7 +20,7 @@ namespace VelmerixAgent.Tests.Velmerix
         public OfflinerWorkflowTests(OfflinerCore core) => this.core = core;
 
         [Fact]
-        public void J24_Offliner_Online_CheckinPayClose_GoToTheBackend_AndTheOrderIsKeptLocally()
+        public void Offliner_Online_CheckinPayClose_GoToTheBackend_AndTheOrderIsKeptLocally()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("101", 400m), ("202", 200m));
@@ -39,7 +39,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J24_Offliner_Offline_SyncedGuestsCheckInAndPayWithinTheLocalLimits_ThenTheQueueCarriesItAll()
+        public void Offliner_Offline_SyncedGuestsCheckInAndPayWithinTheLocalLimits_ThenTheQueueCarriesItAll()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("101", 400m), ("202", 200m));
@@ -82,7 +82,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J24_Offliner_AnonymousOrderWithoutTable_IsServedLocally_AndItsPromocodeRegistersTheCheque()
+        public void Offliner_AnonymousOrderWithoutTable_IsServedLocally_AndItsPromocodeRegistersTheCheque()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("202", 400m));

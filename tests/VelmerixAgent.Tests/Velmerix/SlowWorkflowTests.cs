@@ -12,7 +12,7 @@ namespace VelmerixAgent.Tests.Velmerix
     using Xunit;
     using static VelmerixCore;
 
-    /// <summary>J24 Slow mode (neither local payments nor fast anonymous): every operation asks the backend.</summary>
+    /// <summary>Slow mode (neither local payments nor fast anonymous): every operation asks the backend.</summary>
     [Collection("VelmerixCore")]
     public sealed class SlowWorkflowTests : IClassFixture<SlowCore>
     {
@@ -21,7 +21,7 @@ namespace VelmerixAgent.Tests.Velmerix
         public SlowWorkflowTests(SlowCore core) => this.core = core;
 
         [Fact]
-        public void J24_Slow_CheckinPrechequePayCloseRefund_Online()
+        public void Slow_CheckinPrechequePayCloseRefund_Online()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("101", 400m), ("202", 200m));
@@ -53,7 +53,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J24_Slow_Offline_NoCheckin_OrderAndCloseQueuedWithALocalPromocodeFooter()
+        public void Slow_Offline_NoCheckin_OrderAndCloseQueuedWithALocalPromocodeFooter()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("202", 300m));
@@ -93,7 +93,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J3_Slow_CheckinByAppRequestToken_MagicCodes_GuestInfo_AndCardBinding()
+        public void Slow_CheckinByAppRequestToken_MagicCodes_GuestInfo_AndCardBinding()
         {
             var w = core.Core.Workflow;
             var token = Backend.RequestCheckin("+79031112233", "tableService");
@@ -120,7 +120,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J7_Slow_CancelPay_Reset_ResetClosed_Abort_AreQueuedToTheBackend()
+        public void Slow_CancelPay_Reset_ResetClosed_Abort_AreQueuedToTheBackend()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("202", 300m));
@@ -142,7 +142,7 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
-        public void J11_Slow_AppPaymentsAndNotificationsComeFromTheBackend_ForeignEventsGoToIt()
+        public void Slow_AppPaymentsAndNotificationsComeFromTheBackend_ForeignEventsGoToIt()
         {
             var w = core.Core.Workflow;
             var order = NewOrder(("202", 300m));
