@@ -15,8 +15,8 @@ namespace Agents.Pos.Velmerix.Agent
     using NLog;
 
     /// <summary>
-    /// The program's start: reads the settings beside the program, builds and starts the core (008), the r_keeper daemon (011),
-    /// the FarCards endpoint and the Valvatix module (016); Dispose stops them in the reverse order.
+    /// The program's start: reads the settings beside the program, builds and starts the core (AppVelmerixBuilder), the r_keeper daemon (RkAppDaemon),
+    /// the FarCards endpoint and the Valvatix module (ValvatixAgentDaemonBuilder); Dispose stops them in the reverse order.
     /// </summary>
     public sealed class AgentHost : IDisposable
     {

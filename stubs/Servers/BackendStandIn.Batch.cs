@@ -1,6 +1,6 @@
 // Stand-in for the cloud loyalty backend (see BackendStandIn.cs): the Pos API v2 batch endpoint. The request body is
 // multipart/mixed, each part "Content-Type: application/http; msgtype=request" holding one HTTP request (request line,
-// headers, blank line, JSON body), as 003 PosApiClient builds it through TinyClient's SetMultipartContent. The parts run
+// headers, blank line, JSON body), as PosApiClient builds it through TinyClient's SetMultipartContent. The parts run
 // in order under one lock; a part's user reference {"batchIndex": n} names the guest that part n ("user", "user/byToken")
 // authorized. The answer is multipart/mixed with one "application/http; msgtype=response" part per request, in order.
 namespace StandIns

@@ -1,6 +1,6 @@
-// Stand-in for the cloud loyalty backend (see BackendStandIn.cs): the Pos API v2 routes of 003 Requests, run alone or as
-// parts of a batch. JSON shapes follow the contracts of 022 (Pos.Api.v2.Contracts) and the subrequests of 003; errors are
-// JSON {message, description, errorType} as 003 PosApiClient reads them ("bussiness" for a refused operation).
+// Stand-in for the cloud loyalty backend (see BackendStandIn.cs): the Pos API v2 routes of Requests (Agents.Pos.ApiV2.ApiClient), run alone or as
+// parts of a batch. JSON shapes follow the contracts of Pos.Api.v2.Contracts and the subrequests of Agents.Pos.ApiV2.ApiClient; errors are
+// JSON {message, description, errorType} as PosApiClient reads them ("bussiness" for a refused operation).
 namespace StandIns
 {
     using System;

@@ -1,9 +1,9 @@
 // Stand-in for the cloud loyalty backend that the agent talks to (it can't be had here):
-//   POST /api/pos/auth                                   session key for the credentials JSON (002 SessionKeyHolder, 018 HttpAuthenticator)
-//   {posApiV2Path}/batch and {posApiV2Path}/<route>      Pos API v2 (003 PosApiClient: multipart/mixed batches and direct calls)
-//   {posApiV2Path}/ping                                  ping (004 HttpPingJob, sent without a session)
-//   POST /api/pos/settings/v2                            organization settings (014 SettingsApiClient)
-//   GET  /api/pos/sync/guests/v1/epoch/{e}/large|small/{rev}  guest offline sync (007 GuestSyncApiClient)
+//   POST /api/pos/auth                                   session key for the credentials JSON (SessionKeyHolder, HttpAuthenticator)
+//   {posApiV2Path}/batch and {posApiV2Path}/<route>      Pos API v2 (PosApiClient: multipart/mixed batches and direct calls)
+//   {posApiV2Path}/ping                                  ping (HttpPingJob, sent without a session)
+//   POST /api/pos/settings/v2                            organization settings (SettingsApiClient)
+//   GET  /api/pos/sync/guests/v1/epoch/{e}/large|small/{rev}  guest offline sync (GuestSyncApiClient)
 // Its guests, credentials, organization settings and loyalty rule come from Data/backend.json; orders, payments, balances,
 // notifications and check-in requests live in memory and change only through the requests received (and the few public
 // methods of BackendStandIn.State.cs, which stand for what a guest does in the loyalty app). Parts:
@@ -156,8 +156,8 @@ namespace StandIns
         }
 
         // An accepted entry names its schema and the JSON fields the credentials must carry, but for two: "restaurantId" is
-        // compared with the sent "identity" decrypted as 017 RKeeperRestaurantCredentials encrypts it (AES, zero key and IV,
-        // base64); "pin" is compared, as its SHA-256 in lower-case hex, with the sent "secret" (017 DefaultPosCredentials).
+        // compared with the sent "identity" decrypted as RKeeperRestaurantCredentials encrypts it (AES, zero key and IV,
+        // base64); "pin" is compared, as its SHA-256 in lower-case hex, with the sent "secret" (DefaultPosCredentials).
         private static bool Accepts(JObject accepted, string schema, JObject credentials)
         {
             if (!string.Equals((string)accepted["schema"], schema, StringComparison.OrdinalIgnoreCase))
@@ -325,7 +325,7 @@ namespace StandIns
             ["revision"] = guest.SmallRevision,
         };
 
-        // The agent looks phones up locally by this hash (004 PhoneHashHelper): SHA-1 over the phone's UTF-8 bytes and a
+        // The agent looks phones up locally by this hash (PhoneHashHelper): SHA-1 over the phone's UTF-8 bytes and a
         // 20-byte zero salt, repeated over the hash and the salt 35 times in all, as lower-case hex.
         private static string PhoneHash(string phone)
         {

@@ -1,9 +1,9 @@
-// Stand-in for the r_keeper 7 cash server's XML interface, written from 020's Rk7XmlInterfaceClient and request factory
-// (what they send) and 020's XmlSerializer DTOs (what they parse), as 010 calls them:
+// Stand-in for the r_keeper 7 cash server's XML interface, written from Rk7XmlInterfaceClient and request factory
+// (what they send) and Module.Rk7XmlInterface.Client's XmlSerializer DTOs (what they parse), as Agents.Pos.Velmerix.Rk.Bll calls them:
 //   POST /rk7api/v0/xmlinterface.xml  RK7Query in, RK7QueryResult out; HTTP Basic auth with the data file's user (or the
-//                                     http-username / http-password headers 020 adds), 401 otherwise
+//                                     http-username / http-password headers Rk7XmlInterfaceClient adds), 401 otherwise
 //   POST /xitransport                 the same, from the native XITransport stand-in (stubs/XITransport), which stands in for
-//                                     r_keeper's TCP transport and carries no HTTP credentials (023 passes only host and port)
+//                                     r_keeper's TCP transport and carries no HTTP credentials (XiTransportWrapper passes only host and port)
 // Commands: GetSystemInfo, GetSystemInfo2, GetRefList, GetRefData (RefItemIdent, RefItemGUID, PropMask "items.(A,B)",
 // OnlyActive, WithChildItems, PROPFILTERS: Name, Value, Masked="1" for "a|b" alternatives with * wildcards, Substring="1",
 // Kind AND/OR), GetOrderList (onlyOpened, Waiter, Table, needIdents/needCodes/needNames), GetOrder, SaveOrder (a new session

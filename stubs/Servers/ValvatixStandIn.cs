@@ -1,5 +1,5 @@
 // Stand-in for the Valvatix management server (a server that sends commands to remote agents), written from
-// 016's ValvaTixApi and 018's HttpAuthenticator (what they send and what they parse):
+// ValvaTixApi and HttpAuthenticator (what they send and what they parse):
 //   POST /api/pos/auth                      credentials JSON + headers Service, ValidationSchema -> session key as text; 403 on wrong ones
 //   GET  /api/valvatix/v1/Commands          -> the queued commands
 //   POST /api/valvatix/v1/Commands          {"Statuses":[{CommandId, State, AdditionalInfo}]}

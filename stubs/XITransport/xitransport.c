@@ -1,10 +1,10 @@
 /*
- * Stand-in for r_keeper's native XITransport.dll (x64\XITransport.dll, x86\XITransport.dll), which 023's
- * XiTransportWrapper calls for SaveOrder and PayOrder. It exports CallRk7XmlInterfaceA as 023 declares it and hands
+ * Stand-in for r_keeper's native XITransport.dll (x64\XITransport.dll, x86\XITransport.dll), which
+ * XiTransportWrapper calls for SaveOrder and PayOrder. It exports CallRk7XmlInterfaceA as XiTransportWrapper declares it and hands
  * the RK7Query to the r_keeper stand-in (stubs/Servers/RKeeperStandIn.cs) on host:port as an HTTP POST to
  * /xitransport, the stand-in's channel for this transport (it carries no HTTP credentials, as the wrapper passes none).
  *
- * Protocol kept from 023 (XiTransportErrorCode):
+ * Protocol kept from XITransport.Wrapper (XiTransportErrorCode):
  *   0 Ok: the reply is in xmlResponse (NUL-terminated), *xmlResponseBufferSize = its length;
  *   4 ResponseBufferTooSmall: *xmlResponseBufferSize = the size needed (with the NUL), the caller retries larger;
  *     (sizes are in bytes; Mono's LPStr StringBuilder buffer holds at least its capacity in bytes)

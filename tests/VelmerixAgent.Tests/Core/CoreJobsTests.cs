@@ -32,7 +32,7 @@ namespace VelmerixAgent.Tests.Core
 {
     public class CoreJobsTests
     {
-        /// <summary>005's contexts share one SqliteConnection: a poll that meets another thread's write reads again.</summary>
+        /// <summary>Agents.Pos.Core.Dal's contexts share one SqliteConnection: a poll that meets another thread's write reads again.</summary>
         private static void WaitFor(Func<bool> condition)
         {
             var sw = Stopwatch.StartNew();
@@ -65,7 +65,7 @@ namespace VelmerixAgent.Tests.Core
                 using (var queue = RequestQueue.Create(() => backend.PosV2, repository, TimeSpan.FromSeconds(10)))
                 {
                     queue.OnBadRequest += (_, e) => metricSender.Send(e.ToMetrics());
-                    // The queue removes each sent request on a continuation of its own, and the removals share 005's one
+                    // The queue removes each sent request on a continuation of its own, and the removals share Agents.Pos.Core.Dal's one
                     // connection: each ends before the next request is added.
                     queue.Start();
                     WaitFor(() => backend.Server.OrderState(leftOver) != null && repository.GetUndoneRequests().Count == 0);

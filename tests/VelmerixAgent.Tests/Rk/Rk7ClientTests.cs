@@ -13,8 +13,8 @@ using Xunit;
 
 namespace VelmerixAgent.Tests.Rk
 {
-    /// <summary>The project's r_keeper XML interface client (Rk7ClientFactory, as 010 builds it) against the r_keeper stand-in:
-    /// HTTP for the queries, 023's XITransport (native stand-in) for SaveOrder and PayOrder.</summary>
+    /// <summary>The project's r_keeper XML interface client (Rk7ClientFactory, as Agents.Pos.Velmerix.Rk.Bll builds it) against the r_keeper stand-in:
+    /// HTTP for the queries, XITransport.Wrapper (native stand-in) for SaveOrder and PayOrder.</summary>
     public sealed class Rk7ClientTests : IDisposable
     {
         private const string Order501 = "{4D3C2B1A-0501-4A5B-8C7D-000000000501}";
