@@ -44,7 +44,7 @@ namespace Module.Pos.HttpClient.Authenticator
                 throw new ArgumentException($"{nameof(httpClientOptions.BaseAddress)} must be specified as correct Absolute uri");
             }
 
-            if (ContainsOnlyHostNameAndPort(resultUri))
+            if (ContainsPath(resultUri))
             {
                 throw new ArgumentException($"{nameof(httpClientOptions)}.{nameof(httpClientOptions.BaseAddress)} must contains only hostname and port. Example: http://localhost:9080. Current value: {httpClientOptions.BaseAddress}");
             }
@@ -158,7 +158,7 @@ namespace Module.Pos.HttpClient.Authenticator
             public const string SessionTokenRelativeLifeTime = "TokenRelativeLifeTime";
         }
 
-        private static bool ContainsOnlyHostNameAndPort(Uri uri)
+        private static bool ContainsPath(Uri uri)
         {
             return uri.AbsolutePath != "/";
         }
