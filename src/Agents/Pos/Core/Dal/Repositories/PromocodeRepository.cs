@@ -20,25 +20,21 @@ namespace Agents.Pos.Core.Dal.Repositories
             var orderIdStr = orderId.ToString();
             using (var context = this.factory.Create("AddReserved"))
             {
+                var stale = context.Promocodes
+                                   .FirstOrDefault(p => p.OrderId == orderIdStr && p.Code != promocode.PrintableValue);
+                if (stale != null)
+                {
+                    context.Remove(stale);
+                }
+
                 var fulfilled = context.Promocodes
                                        .FirstOrDefault(p => p.Code == promocode.PrintableValue);
                 if (fulfilled != null)
                 {
-                    var staleReserved = context.Promocodes
-                                               .FirstOrDefault(p => p.OrderId == orderIdStr && p.Code != promocode.PrintableValue);
-                    if (staleReserved != null)
-                        context.Remove(staleReserved);
                     fulfilled.OrderId = orderIdStr;
                     context.Promocodes.Update(fulfilled);
                     context.SaveChanges();
                     return;
-                }
-
-                var stale = context.Promocodes
-                                   .FirstOrDefault(p => p.OrderId == orderId.ToString());
-                if (stale != null)
-                {
-                    context.Remove(stale);
                 }
 
                 context.Promocodes.Add(new PromocodeStoredItem
