@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Management;
 using System.Reflection;
@@ -17,20 +16,18 @@ namespace Agents.Valvatix.Module.Helpers
             };
         }
 
-        public static Process CreateKillProcessCmdCommand(char systemDiskName, int currentProcessId) =>
+        public static Process CreateKillProcessCmdCommand(int currentProcessId) =>
             new Process
             {
                 StartInfo = {FileName = "cmd", Arguments = $@"/C taskkill /f /pid ""{currentProcessId}"" >null "}
             };
 
         public static Process CreateStartProcessCmdCommand(
-            char systemDiskName, string processName, string assemblyLocation) =>
+            string processName, string assemblyLocation) =>
             new Process
             {
                 StartInfo = {FileName = "cmd", Arguments = $@"/C start ""{processName}"" ""{assemblyLocation}"" "}
             };
-
-        public static char GetSystemDiskName() => Path.GetPathRoot(Environment.SystemDirectory)[0];
 
         public static int GetCurrentProcessId() => Process.GetCurrentProcess().Id;
 

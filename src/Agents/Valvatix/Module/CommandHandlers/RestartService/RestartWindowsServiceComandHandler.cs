@@ -52,10 +52,8 @@ namespace Agents.Valvatix.Module.CommandHandlers.RestartService
                 var currentProcessId = SystemProcessHelper.GetCurrentProcessId();
                 Logger.Current.Info($"process id {currentProcessId}", true);
 
-                var systemDiskName = SystemProcessHelper.GetSystemDiskName();
-                
-                var cmdStartProcess = SystemProcessHelper.CreateStartProcessCmdCommand(systemDiskName, processName, currentAssemblyLocation);
-                var cmdKillProcessWhichStartedFirst = SystemProcessHelper.CreateKillProcessCmdCommand(systemDiskName, currentProcessId);
+                var cmdStartProcess = SystemProcessHelper.CreateStartProcessCmdCommand(processName, currentAssemblyLocation);
+                var cmdKillProcessWhichStartedFirst = SystemProcessHelper.CreateKillProcessCmdCommand(currentProcessId);
 
                 cmdStartProcess.Start();
                 cmdKillProcessWhichStartedFirst.Start();                
