@@ -39,6 +39,16 @@ namespace VelmerixAgent.Tests.Velmerix
         }
 
         [Fact]
+        public void Offliner_AbortOfAKnownOrder_ReachesTheBackend()
+        {
+            var w = core.Core.Workflow;
+            var order = NewOrder(("101", 100m));
+            core.Do(w.Checkin, CheckinArgs.BySearch("1000002", UserSearchScope.Card, order, NoLimits));
+            core.Do(w.Abort, order.Id);
+            WaitFor(() => (bool)Backend.OrderState(order.Id)["aborted"]);
+        }
+
+        [Fact]
         public void Offliner_Offline_SyncedGuestsCheckInAndPayWithinTheLocalLimits_ThenTheQueueCarriesItAll()
         {
             var w = core.Core.Workflow;

@@ -228,6 +228,14 @@ namespace Agents.Pos.Core.Models
             StoredItem.HasUpdates = true;
         }
 
+        public Order Abort()
+        {
+            Enqueue(new AbortOrderCommand(Id));
+            Finish();
+
+            return this;
+        }
+
         public Order Reset()
         {
             TryCancelPayment();

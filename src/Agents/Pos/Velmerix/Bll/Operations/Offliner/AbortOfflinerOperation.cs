@@ -21,6 +21,7 @@ namespace Agents.Pos.Velmerix.Bll.Operations.Offliner
             if (order == null)
                 return null;
 
+            order.Abort();
             Save(order);
             PushCommands(order);
             return null;
