@@ -50,7 +50,7 @@ namespace Agents.Pos.Velmerix.Bll.Helpers
 				case UserSearchScope.Card:
 					return GuestSearchMethod.Card(guestCredentials.Credential);
 				case UserSearchScope.ByUserName:
-					return GuestSearchMethod.Card(guestCredentials.Credential);
+					return GuestSearchMethod.All(guestCredentials.Credential);
 				case UserSearchScope.Id:
 					return GuestSearchMethod.ById(guestCredentials.Credential);
 				case UserSearchScope.All:
