@@ -148,7 +148,7 @@ namespace Agents.Pos.Velmerix.Rk.Bll.Transactions
                                 this.PosOperationFactory.GetLoyaltyResult.WithGlobalRequestId(this.GlobalRequestId).WithLogging(true),
                                 this.Param.Cheque.StationCode),
                             orderId)
-                        ?.ProgramResults?.ToAppliedDiscountList();
+                        ?.ProgramResults?.ToAppliedDiscountList() ?? new AppliedDiscount[0];
                 }
 
                 var wallets = payments.Where(p => p.WalletCode != "discount").ToArray();
