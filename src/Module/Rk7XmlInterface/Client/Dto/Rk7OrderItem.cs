@@ -18,7 +18,7 @@ namespace Module.Rk7XmlInterface.Client.Dto
             ExtraTables = new List<Rk7RefItemBase>();
         }
 
-        [XmlElement("LocedByWaiter")]
+        [XmlElement("LockedByWaiter")]
         public Rk7RefItemBase LockedByWaiter { get; set; }
 
         [XmlElement("LockedByStation")]
